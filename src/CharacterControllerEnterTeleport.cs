@@ -1,0 +1,32 @@
+using UnityEngine;
+using System;
+
+public class CharacterControllerEnterTeleport : AbstractCharacterController
+{
+	public Type previousState;
+	
+	void OnEnable()
+	{
+
+	}
+
+	/// <summary>
+	/// Does nothing apart from checking for pause.
+	/// </summary>
+	void Update()
+	{
+		if(InGameScene.Paused)
+		{
+			return;
+		}
+	}
+
+	public override void SpecificOnPause()
+	{
+		
+	}
+	public override void SpecificOnResume()
+	{
+		
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using System;
+
+public class CharacterControllerLeaveTeleport : AbstractCharacterController
+{
+	public Type previousState;
+	
+	void OnEnable()
+	{
+	}
+
+	/// <summary>
+	/// Does nothing apart from checking for pause.
+	/// </summary>
+	void Update()
+	{
+		if(InGameScene.Paused)
+		{
+			return;
+		}
+	}
+
+	public override void SpecificOnPause()
+	{
+		
+	}
+	public override void SpecificOnResume()
+	{
+		
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for missions; Init clears Succeeded so a mission can be reused.
+/// </summary>
+public abstract class Mission : EventCheckerCaveman, IEventAnalyzerCaveman, IMission
+{
+    protected Mission() : base()
+    {
+    }
+
+    public MissionProperties Properties { get; set; }
+    public string Name { get; set; }
+    public bool Succeeded { get; set; }
+
+    public override void Init()
+    {
+        base.Init();
+        Succeeded = false;
+    }
+
+    public MissionManager.EMissionDifficulty Difficulty { get; set; }
+}
