@@ -2,7 +2,7 @@ using Valbezo;
 using Valbezo.Game;
 using UnityEngine;
 using System;
-using CavemenSingleton;
+using static CavemenSingleton;
 
 public class InterstitialManager : MonoBehaviour {
   private static InterstitialManager _instance;

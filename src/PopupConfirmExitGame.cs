@@ -1,4 +1,4 @@
-using CavemenSingleton;
+using static CavemenSingleton;
 using UnityEngine;
 
 public class PopupConfirmExitGame : AbstractValbezoPopup {

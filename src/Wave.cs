@@ -108,7 +108,7 @@ public class Wave
 	private Character.ECharacterType _characterType;
 
 	private Wave.ENextWaveCondition _nextWaveCondition = Wave.ENextWaveCondition.E_NEXT_WAVE_CONDITION_FINISHED;
-	private Character.ECharacterClass _characterClass = Character.ECharacterClass.E_CHARACTER_CLASS_G1;
+	private Character.ECharacterClass _characterClass = Character.ECharacterClass.E_CHARACTER_CLASS_LIGHT;
 
 	/// <summary>
 	/// Appends every enum value missing from the list, after the given preferred ones, so each
