@@ -160,7 +160,7 @@ public class Bunker : Hittable
     {
         // Percentage of max health; boundaries count as the worse state. Example: 50 of 100 is
         // 50%, which is damaged, and 20% is critical.
-        float hitPointPercentage = (this.hitPointProperties.hitPoint * 100) / this.hitPointProperties.maxHitPoint;
+        float hitPointPercentage = (this.hitPointProperties.hitPoint * 100f) / this.hitPointProperties.maxHitPoint;
 
         if (hitPointPercentage <= this.healthyThresholdPercentage)
         {

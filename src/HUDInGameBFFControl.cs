@@ -70,6 +70,14 @@ public class HUDInGameBFFControl : MonoBehaviour
 
     void Start()
     {
+        _root = (UIRoot)FindObjectOfType(typeof(UIRoot));
+        _pausePanel = pausePanel;
+        _bannerTop = bannerTop;
+        _weaponPanel = weaponPanel;
+        _airSupportMenuPanel = airSupportPanel;
+        _resultScreenPanel = resultScreenPanel;
+        _relativeHUDSize = RefSpriteForHUDWidth.cachedTransform.localScale.x / ScreenRect.width;
+        Valbezo.Game.UserSettings.Instance.GetStoredValue(Valbezo.Game.EEnvDict.Runtime, "ScreenControl", out _screenControl);
     }
 
     /// <summary>
@@ -139,6 +147,10 @@ public class HUDInGameBFFControl : MonoBehaviour
 
     void OnStartExitScene()
     {
+        InGameScene.PauseEvent -= OnPause;
+        InGameScene.ResumeEvent -= OnResume;
+        InGameScene.StartExitInGameSceneEvent -= OnStartExitScene;
+        _registeredOnExitScene = false;
     }
 
     UIRoot _root;

@@ -202,6 +202,7 @@ public class Hut : Hittable
         {
             _soundImpact.StartFx();
         }
+        PlayAnOnomatopoeia();
 
         _timerImpact.Stop();
     }

@@ -709,7 +709,7 @@ public class PowerController : LootItemController
     private void DamageHittable(GameObject sender, Hittable hitComponent, EPowerType type)
     {
         // Pooled enemies that are inactive are ignored.
-        if (!hitComponent.gameObject.activeInHierarchy)
+        if (!hitComponent.gameObject.activeInHierarchy || !hitComponent.IsAlive)
             return;
 
         if (OnPowerHitAction != null)

@@ -1,0 +1,53 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// The menu side of the in-game flow: whether the player is in a mission, and the start of the exit
+/// from the in-game scene. It keeps no state of its own: it reads and drives CavemenInGameFlow, so
+/// InGameScene's exit members and these are one.
+/// </summary>
+public class MenuFlow : MonoBehaviour
+{
+  public event Action StartExitInGameSceneEvent;
+
+  /// <summary>
+  /// True while a mission is on (played, paused or set aside), false once it is over or left.
+  /// </summary>
+  public bool InGame
+  {
+    get
+    {
+      CavemenInGameFlow flow = CavemenSingleton.InGameFlow;
+      return flow != null && flow.State != CavemenInGameFlow.E_INGAME_STATE.MENU && !_exiting;
+    }
+  }
+
+  private bool _exiting;
+
+  void Awake()
+  {
+    CavemenSingleton.MenuFlow = this;
+  }
+
+  void OnDestroy()
+  {
+    if (CavemenSingleton.MenuFlow == this) CavemenSingleton.MenuFlow = null;
+  }
+
+  /// <summary>
+  /// Leaves the in-game scene: listeners drop their subscriptions, the flow is disabled, then the
+  /// given level is loaded.
+  /// </summary>
+  public void ExitInGameScene(string levelName)
+  {
+    if (_exiting) return;
+
+    _exiting = true;
+    if (StartExitInGameSceneEvent != null) StartExitInGameSceneEvent();
+
+    if (CavemenSingleton.InGameFlow != null)
+      CavemenSingleton.InGameFlow.SetInGameFlowState(CavemenInGameFlow.E_INGAME_STATE.DISABLED);
+
+    Application.LoadLevel(levelName);
+  }
+}

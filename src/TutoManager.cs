@@ -1,0 +1,107 @@
+using UnityEngine;
+
+/// <summary>
+/// The tutorial mission's script. In a scripted mission the waves wait for this manager: it launches
+/// the first wave a moment after the scene is ready, and each next one a moment after the field is
+/// clear, until the mission is over.
+/// </summary>
+public class TutoManager : MonoBehaviour
+{
+  private static TutoManager _instance;
+  public static TutoManager Instance
+  {
+    get { return _instance; }
+  }
+
+  // The player has switched the tutorial hints off.
+  private static bool _tutoDeactivated;
+  public static bool TutoDeactivated
+  {
+    get { return _tutoDeactivated; }
+    set { _tutoDeactivated = value; }
+  }
+
+  private static bool _hasUpgradedRifle;
+  public static bool HasUpgradedRifle
+  {
+    get { return _hasUpgradedRifle; }
+    set { _hasUpgradedRifle = value; }
+  }
+
+  [SerializeField]
+  private bool _missionIsATuto;
+  [SerializeField]
+  private bool _missionIsScripted;
+  [SerializeField]
+  private bool _missionIsNotLoosable;
+  // Seconds between the scene being ready (or the field being clear) and the next wave.
+  [SerializeField]
+  private float _delayBeforeNextWave = 2f;
+
+  private GameplayTimer _nextWaveTimer = new GameplayTimer();
+  private WaveManager _waveManager;
+
+  public bool MissionIsATuto
+  {
+    get { return _missionIsATuto; }
+  }
+
+  public bool MissionIsScripted
+  {
+    get { return _missionIsScripted; }
+  }
+
+  public bool MissionIsNotLoosable
+  {
+    get { return _missionIsNotLoosable; }
+  }
+
+  void Awake()
+  {
+    _instance = this;
+    _nextWaveTimer.TimerDuration = _delayBeforeNextWave;
+    _nextWaveTimer.Init();
+    _nextWaveTimer.timerEndedEvent += LaunchScriptedWave;
+    WaveManager.SceneIsReadyEvent += ScheduleNextWave;
+  }
+
+  void Start()
+  {
+    _waveManager = CavemenSingleton.WaveManagerInstance;
+    if (_missionIsScripted && _waveManager != null)
+    {
+      _waveManager.notAnyoneLeft += FieldIsClear;
+    }
+  }
+
+  void OnDestroy()
+  {
+    WaveManager.SceneIsReadyEvent -= ScheduleNextWave;
+    if (_missionIsScripted && _waveManager != null) _waveManager.notAnyoneLeft -= FieldIsClear;
+    if (_instance == this) _instance = null;
+  }
+
+  void Update()
+  {
+    if (!CavemenSingleton.InGameFlow.InGame) return;
+
+    _nextWaveTimer.Update();
+  }
+
+  private void ScheduleNextWave()
+  {
+    if (_missionIsScripted) _nextWaveTimer.StartTimer();
+  }
+
+  private void FieldIsClear(Wave lastWave)
+  {
+    ScheduleNextWave();
+  }
+
+  private void LaunchScriptedWave()
+  {
+    if (_waveManager.MissionIsFinished) return;
+
+    _waveManager.LaunchWave();
+  }
+}

@@ -1,0 +1,6 @@
+// Stand-in for the leaderboard service's request result.
+public enum EUserGameCenterResult
+{
+  Success,
+  Failure
+}

@@ -1,0 +1,17 @@
+// Part of the plain stand-in for the Unity engine: a finger on the screen, as the host sets it.
+namespace UnityEngine
+{
+  public struct Touch
+  {
+    public int fingerId;
+    public Vector2 position;
+    public TouchPhase phase;
+
+    public Touch(int fingerId, Vector2 position, TouchPhase phase)
+    {
+      this.fingerId = fingerId;
+      this.position = position;
+      this.phase = phase;
+    }
+  }
+}

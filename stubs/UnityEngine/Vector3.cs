@@ -1,0 +1,259 @@
+// Part of the plain stand-in for the Unity engine: a 3D vector (left-handed, y up, z forward).
+using System;
+
+namespace UnityEngine
+{
+  public struct Vector3
+  {
+    public float x;
+    public float y;
+    public float z;
+
+    public Vector3(float x, float y, float z)
+    {
+      this.x = x;
+      this.y = y;
+      this.z = z;
+    }
+
+    public Vector3(float x, float y)
+    {
+      this.x = x;
+      this.y = y;
+      this.z = 0f;
+    }
+
+    public static Vector3 zero
+    {
+      get
+      {
+        return new Vector3(0f, 0f, 0f);
+      }
+    }
+
+    public static Vector3 one
+    {
+      get
+      {
+        return new Vector3(1f, 1f, 1f);
+      }
+    }
+
+    public static Vector3 up
+    {
+      get
+      {
+        return new Vector3(0f, 1f, 0f);
+      }
+    }
+
+    public static Vector3 down
+    {
+      get
+      {
+        return new Vector3(0f, -1f, 0f);
+      }
+    }
+
+    public static Vector3 left
+    {
+      get
+      {
+        return new Vector3(-1f, 0f, 0f);
+      }
+    }
+
+    public static Vector3 right
+    {
+      get
+      {
+        return new Vector3(1f, 0f, 0f);
+      }
+    }
+
+    public static Vector3 forward
+    {
+      get
+      {
+        return new Vector3(0f, 0f, 1f);
+      }
+    }
+
+    public static Vector3 back
+    {
+      get
+      {
+        return new Vector3(0f, 0f, -1f);
+      }
+    }
+
+    public float magnitude
+    {
+      get
+      {
+        return (float)Math.Sqrt(x * x + y * y + z * z);
+      }
+    }
+
+    public float sqrMagnitude
+    {
+      get
+      {
+        return x * x + y * y + z * z;
+      }
+    }
+
+    public Vector3 normalized
+    {
+      get
+      {
+        Vector3 v = this;
+        v.Normalize();
+        return v;
+      }
+    }
+
+    public void Normalize()
+    {
+      float m = magnitude;
+      if (m > 1e-5f)
+      {
+        x /= m;
+        y /= m;
+        z /= m;
+      }
+      else
+      {
+        x = 0f;
+        y = 0f;
+        z = 0f;
+      }
+    }
+
+    public void Scale(Vector3 scale)
+    {
+      x *= scale.x;
+      y *= scale.y;
+      z *= scale.z;
+    }
+
+    public static Vector3 Scale(Vector3 a, Vector3 b)
+    {
+      return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+    }
+
+    public static float Dot(Vector3 a, Vector3 b)
+    {
+      return a.x * b.x + a.y * b.y + a.z * b.z;
+    }
+
+    public static Vector3 Cross(Vector3 a, Vector3 b)
+    {
+      return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
+    }
+
+    public static float Distance(Vector3 a, Vector3 b)
+    {
+      return (a - b).magnitude;
+    }
+
+    /// <summary>Angle in degrees between two directions (0 to 180).</summary>
+    public static float Angle(Vector3 from, Vector3 to)
+    {
+      float d = Dot(from.normalized, to.normalized);
+      if (d > 1f)
+      {
+        d = 1f;
+      }
+      if (d < -1f)
+      {
+        d = -1f;
+      }
+      return (float)(Math.Acos(d) * 180.0 / Math.PI);
+    }
+
+    /// <summary>Interpolates with t clamped to [0, 1].</summary>
+    public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
+    {
+      t = Mathf.Clamp01(t);
+      return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+    }
+
+    public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+    {
+      Vector3 delta = target - current;
+      float m = delta.magnitude;
+      if (m <= maxDistanceDelta || m == 0f)
+      {
+        return target;
+      }
+      return current + delta / m * maxDistanceDelta;
+    }
+
+    public static Vector3 operator +(Vector3 a, Vector3 b)
+    {
+      return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+    }
+
+    public static Vector3 operator -(Vector3 a, Vector3 b)
+    {
+      return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+    }
+
+    public static Vector3 operator -(Vector3 a)
+    {
+      return new Vector3(-a.x, -a.y, -a.z);
+    }
+
+    public static Vector3 operator *(Vector3 a, float d)
+    {
+      return new Vector3(a.x * d, a.y * d, a.z * d);
+    }
+
+    public static Vector3 operator *(float d, Vector3 a)
+    {
+      return new Vector3(a.x * d, a.y * d, a.z * d);
+    }
+
+    public static Vector3 operator /(Vector3 a, float d)
+    {
+      return new Vector3(a.x / d, a.y / d, a.z / d);
+    }
+
+    /// <summary>Equal when closer than 1e-5, as the engine compares.</summary>
+    public static bool operator ==(Vector3 a, Vector3 b)
+    {
+      return (a - b).sqrMagnitude < 1e-10f;
+    }
+
+    public static bool operator !=(Vector3 a, Vector3 b)
+    {
+      return !(a == b);
+    }
+
+    public static implicit operator Vector3(Vector2 v)
+    {
+      return new Vector3(v.x, v.y, 0f);
+    }
+
+    public override bool Equals(object other)
+    {
+      if (!(other is Vector3))
+      {
+        return false;
+      }
+      Vector3 v = (Vector3)other;
+      return x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
+    }
+
+    public override int GetHashCode()
+    {
+      return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
+    }
+
+    public override string ToString()
+    {
+      return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
+    }
+  }
+}

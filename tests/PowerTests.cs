@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Powers in the in-game scene: local shots with their cooldown, the double slide down that makes it
+/// rain, and the automatic defence.
+/// </summary>
+public class PowerTests : IDisposable
+{
+  private InGameSceneBuilder _scene;
+  private List<string> _output = new List<string>();
+
+  private void Build(bool automaticDefence)
+  {
+    _scene = new InGameSceneBuilder();
+    _scene.AutomaticDefence = automaticDefence;
+    _scene.Output = _output.Add;
+    _scene.Build();
+  }
+
+  public void Dispose()
+  {
+    Input.SetTouches();
+    Host.Reset();
+  }
+
+  private List<Character> AliveEnemies()
+  {
+    List<Character> enemies = new List<Character>();
+    foreach (GameObject enemy in _scene.Waves.ActiveEnnemies)
+    {
+      Character character = enemy.GetComponent<Character>();
+      if (character.IsAlive)
+      {
+        enemies.Add(character);
+      }
+    }
+    return enemies;
+  }
+
+  private Vector2 ScreenPosition(Character enemy)
+  {
+    Vector3 screen = _scene.Camera.WorldToScreenPoint(enemy.transform.position + enemy.PowerProjectileOffset);
+    return new Vector2(screen.x, screen.y);
+  }
+
+  private static Touch Finger(int id, float x, float y, TouchPhase phase)
+  {
+    return new Touch(id, new Vector2(x, y), phase);
+  }
+
+  /// <summary>
+  /// Two fingers 100 px apart slide from startY to endY in four steps, then lift.
+  /// </summary>
+  private void DoubleSlide(float startY, float endY)
+  {
+    Input.SetTouches(Finger(0, 300, startY, TouchPhase.Began), Finger(1, 400, startY, TouchPhase.Began));
+    Host.Frame();
+    for (int step = 1; step <= 4; ++step)
+    {
+      float y = startY + (endY - startY) * step / 4f;
+      Input.SetTouches(Finger(0, 300, y, TouchPhase.Moved), Finger(1, 400, y, TouchPhase.Moved));
+      Host.Frame();
+    }
+    Input.SetTouches(Finger(0, 300, endY, TouchPhase.Ended), Finger(1, 400, endY, TouchPhase.Ended));
+    Host.Frame();
+    Input.SetTouches();
+  }
+
+  [Fact]
+  public void ALocalShotAtTheTouchedEnemyKillsItAndReportsTheKill()
+  {
+    Build(false);
+    PowerController power = _scene.Deck.GetSelectedPower();
+    Assert.True(Host.RunUntil(delegate() { return AliveEnemies().Count > 0 && power.IsCooldownOver(PowerController.EPowerType.E_LOCAL); }, 30f));
+    Character enemy = AliveEnemies()[0];
+    enemy.hitPointProperties.hitPoint = 1;
+
+    Vector2 touch = ScreenPosition(enemy);
+    Input.SetTouches(Finger(0, touch.x, touch.y, TouchPhase.Began));
+    Host.Frame();
+    Assert.Same(enemy, InGameCursor.Instance.ClosestHittable);
+
+    Assert.True(power.Start(PowerController.EPowerType.E_LOCAL, InGameCursor.Instance.ScreenSpacePosition));
+    Assert.True(Host.RunUntil(delegate() { return !enemy.IsAlive; }, 5f));
+    Assert.Contains(_output, line => line.Contains("power launched: FIRE CLUB"));
+    Assert.Contains(_output, line => line.Contains("power hit: FIRE CLUB, damage 40"));
+    Assert.Contains(_output, line => line.Contains("power kill: " + enemy.characterType + " by FIRE CLUB (E_LOCAL)"));
+  }
+
+  [Fact]
+  public void ALocalShotIsRefusedWhileItsCooldownRuns()
+  {
+    Build(false);
+    PowerController power = _scene.Deck.GetSelectedPower();
+    Vector2 middle = new Vector2(_scene.Camera.pixelWidth / 2f, _scene.Camera.pixelHeight / 2f);
+
+    // Every cooldown starts with the card: 1 s for a club.
+    Assert.False(power.Start(PowerController.EPowerType.E_LOCAL, middle));
+    Host.Run(1.05f);
+    Assert.True(power.Start(PowerController.EPowerType.E_LOCAL, middle));
+    Assert.False(power.Start(PowerController.EPowerType.E_LOCAL, middle));
+    Host.Run(0.9f);
+    Assert.False(power.Start(PowerController.EPowerType.E_LOCAL, middle));
+    Host.Run(0.15f);
+    Assert.True(power.Start(PowerController.EPowerType.E_LOCAL, middle));
+  }
+
+  [Fact]
+  public void ADoubleSlideDownRainsOnTheEnemiesInItsAreaAndRestartsTheCooldownWhenTheRainEnds()
+  {
+    Build(false);
+    PowerController power = _scene.Deck.GetSelectedPower();
+    Assert.True(Host.RunUntil(delegate() { return AliveEnemies().Count >= 3; }, 60f));
+    List<int> hitPoints = new List<int>();
+    foreach (Character enemy in AliveEnemies())
+    {
+      hitPoints.Add(enemy.hitPointProperties.hitPoint);
+    }
+
+    DoubleSlide(600, 300);
+    Assert.True(_scene.Rain.Launching);
+    Assert.True(Host.RunUntil(delegate() { return !_scene.Rain.Launching; }, 10f));
+
+    Assert.Contains(_output, line => line.Contains("rain ended (E_GLOBAL)"));
+    Assert.Contains(_output, line => line.Contains("power hit: FIRE CLUB"));
+    // The global cooldown (the card's, 1 s) starts again when the rain ends.
+    Assert.False(power.IsCooldownOver(PowerController.EPowerType.E_GLOBAL));
+    Host.Run(1.05f);
+    Assert.True(power.IsCooldownOver(PowerController.EPowerType.E_GLOBAL));
+  }
+
+  [Theory]
+  [InlineData(300f, 500f)]
+  [InlineData(500f, 470f)]
+  public void ADoubleSlideThatGoesUpOrIsTooShortIsRefused(float startY, float endY)
+  {
+    Build(false);
+    PowerController power = _scene.Deck.GetSelectedPower();
+    Host.Run(1.05f);
+
+    DoubleSlide(startY, endY);
+    Host.Frame();
+    Assert.False(_scene.Rain.Launching);
+    Assert.True(power.IsCooldownOver(PowerController.EPowerType.E_GLOBAL));
+  }
+
+  [Fact]
+  public void AutomaticDefenceShootsTheLivingEnemyNearestTheHut()
+  {
+    Build(true);
+    Assert.True(Host.RunUntil(delegate() { return AliveEnemies().Count >= 2; }, 60f));
+
+    Character expected = null;
+    GameObject projectile = null;
+    Action<GameObject, PowerCard> onLaunch = delegate(GameObject go, PowerCard card)
+    {
+      if (projectile != null)
+      {
+        return;
+      }
+      projectile = go;
+      float nearest = float.PositiveInfinity;
+      foreach (Character enemy in AliveEnemies())
+      {
+        float distance = (enemy.transform.position - _scene.Hut.transform.position).sqrMagnitude;
+        if (distance < nearest)
+        {
+          nearest = distance;
+          expected = enemy;
+        }
+      }
+    };
+    Vector3 hitPosition = Vector3.zero;
+    Action<GameObject, PowerCard> onHit = delegate(GameObject go, PowerCard card)
+    {
+      if (go == projectile && hitPosition == Vector3.zero)
+      {
+        hitPosition = go.transform.position;
+      }
+    };
+    PowerController.OnPowerLaunchAction += onLaunch;
+    PowerController.OnPowerHitAction += onHit;
+    try
+    {
+      Assert.True(Host.RunUntil(delegate() { return hitPosition != Vector3.zero; }, 10f));
+    }
+    finally
+    {
+      PowerController.OnPowerLaunchAction -= onLaunch;
+      PowerController.OnPowerHitAction -= onHit;
+    }
+    Assert.True(AliveEnemies().Count >= 1);
+    Assert.Equal(expected.transform.position + expected.PowerProjectileOffset, hitPosition);
+  }
+}
