@@ -67,6 +67,14 @@ public partial class InGameSceneBuilder
     return child;
   }
 
+  private MeshRenderer DamageRenderer(GameObject owner)
+  {
+    MeshRenderer meshRenderer = owner.AddComponent<MeshRenderer>();
+    meshRenderer.sharedMaterial = new Material();
+    meshRenderer.sharedMaterial.color = Color.white;
+    return meshRenderer;
+  }
+
   private void DamageHitPoints(Hittable hittable, int hitPoints, HittableArmorType armor)
   {
     Host.Set(hittable.hitPointProperties, "_maxHp", hitPoints);
@@ -78,7 +86,7 @@ public partial class InGameSceneBuilder
   {
     HutObject = new GameObject("Hut");
     HutObject.transform.position = HutPosition;
-    HutObject.AddComponent<MeshRenderer>();
+    DamageRenderer(HutObject);
     Hut = HutObject.AddComponent<Hut>();
     DamageHitPoints(Hut, 100, HittableArmorType.E_BUILDING);
 
@@ -101,7 +109,10 @@ public partial class InGameSceneBuilder
     GameObject soundImpact = DamageChild(HutObject, "SoundImpact");
     Host.Set(Hut, "_soundImpact", soundImpact.AddComponent<SimpleFx>());
     GameObject foodRegen = DamageChild(HutObject, "FoodRegenFeedback");
-    Host.Set(Hut, "_foodRegenFeedback", foodRegen.AddComponent<SimpleFx>());
+    // The regeneration glow lasts until the hut stops it.
+    SimpleFx foodRegenFx = foodRegen.AddComponent<SimpleFx>();
+    Host.Set(foodRegenFx, "_duration", 3600f);
+    Host.Set(Hut, "_foodRegenFeedback", foodRegenFx);
 
     List<GameObject> onomatopoeias = new List<GameObject>();
     foreach (string word in new string[] { "Bonk", "Crack", "Thud" })
@@ -128,9 +139,9 @@ public partial class InGameSceneBuilder
     life._hittableObject = Hut;
     life._lifeBar = lifeBar;
     life._hpBarTransform = hpBar.transform;
-    life._hpBarRenderer = hpBar.AddComponent<MeshRenderer>();
+    life._hpBarRenderer = DamageRenderer(hpBar);
     life._degatsBarTransform = damageBar.transform;
-    life._degatsBarRenderer = damageBar.AddComponent<MeshRenderer>();
+    life._degatsBarRenderer = DamageRenderer(damageBar);
   }
 
   private void BuildBunker()
@@ -167,7 +178,7 @@ public partial class InGameSceneBuilder
     GameObject dotMesh = new GameObject("Mesh");
     dotMesh.transform.parent = dotPrefab.transform;
     dotMesh.transform.localScale = new Vector3(0.5f, 1f, 0.2f);
-    dotMesh.AddComponent<MeshRenderer>();
+    DamageRenderer(dotMesh);
 
     GameObject ranges = new GameObject("Ranges");
     ranges.transform.position = BunkerObject.transform.position;

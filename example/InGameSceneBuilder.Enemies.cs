@@ -8,7 +8,9 @@ using Assets.CavemenWars.Scripts.Events;
 /// The enemies' part of the in-game scene: the ground (colliders tagged Plain, Desert, Forest), the
 /// hex grid whose cells HexagonalGrid.CreateChilds makes over it, three paths across it to their
 /// destination zones near the hut, the camera, the turn, effect, text, sound, level and path-graph
-/// managers, and one enemy prefab per character type; and the output of the enemies' lives.
+/// managers, and one enemy prefab per character type the missions send; and the output of the
+/// enemies' lives (the wave part tells their spawn, this part names them #1, #2... from their
+/// landing on).
 /// </summary>
 public partial class InGameSceneBuilder
 {
@@ -19,6 +21,15 @@ public partial class InGameSceneBuilder
   public int GridRows = 12;
   public float TurnDuration = 1.0f;
   public int DesertTurnMalus = 1;
+  // The character types the missions send, one prefab (and pool) each.
+  public Character.ECharacterType[] EnemyTypes = new Character.ECharacterType[]
+  {
+    Character.ECharacterType.E_BASIC_FIGHTER,
+    Character.ECharacterType.E_LONG_FIGHTER,
+    Character.ECharacterType.E_BASIC_FIGHTER_ELITE,
+    Character.ECharacterType.E_BASIC_KAMIKAZE,
+    Character.ECharacterType.E_SPEEDY_KAMIKAZE,
+  };
 
   public GameObject LevelObject;
   public TurnManager Turns;
@@ -185,14 +196,13 @@ public partial class InGameSceneBuilder
       onomatopoeias.Add(wordPrefab);
     }
 
-    foreach (Character.ECharacterType type in Enum.GetValues(typeof(Character.ECharacterType)))
+    foreach (Character.ECharacterType type in EnemyTypes)
     {
       string typeName = type.ToString();
       bool kamikaze = typeName.Contains("KAMIKAZE");
-      bool bomber = typeName.Contains("BOMBER");
       bool speedy = typeName.Contains("SPEEDY") || typeName.Contains("LONG");
-      // Super enemies have half as much again, elite ones twice the base stats.
-      float rank = typeName.EndsWith("_ELITE") ? 2f : (typeName.EndsWith("_SUPER") ? 1.5f : 1f);
+      // Elite enemies have twice the base stats.
+      float rank = typeName.EndsWith("_ELITE") ? 2f : 1f;
 
       GameObject prefab = Host.Prefab("Enemy_" + typeName);
       Character character = prefab.AddComponent<Character>();
@@ -201,17 +211,17 @@ public partial class InGameSceneBuilder
       character.TurnToWaitBetweenMove = speedy ? 0 : 1;
       character.speedProperties = new SpeedProperties();
       Host.Set(character.speedProperties, "_speed", speedy ? 7f : 5f);
-      Host.Set(character.ShootProperties, "_shootCooldown", bomber ? 4f : 3f);
+      Host.Set(character.ShootProperties, "_shootCooldown", 3f);
       Host.Set(character.ShootProperties, "_projectilePrefab", projectilePrefab);
       Host.Set(character.ShootProperties, "_projectileSpeed", 12f);
-      int baseHp = kamikaze ? 10 : (bomber ? 30 : 20);
-      int baseDamage = kamikaze ? 15 : (bomber ? 8 : 5);
+      int baseHp = kamikaze ? 10 : 20;
+      int baseDamage = kamikaze ? 15 : 5;
       Host.Set(character, "_baseHp", (int)(baseHp * rank));
       Host.Set(character, "_baseDamage", (int)(baseDamage * rank));
       Host.Set(character, "_basePoints", (int)((kamikaze ? 2 : 1) * rank * 10));
       Host.Set(character.hitPointProperties, "_maxHp", (int)(baseHp * rank));
       Host.Set(character.hitPointProperties, "_currentHp", (int)(baseHp * rank));
-      Host.Set(character.hitPointProperties, "_armorType", kamikaze ? HittableArmorType.E_KAMIKAZE : (bomber ? HittableArmorType.E_BOMBER : HittableArmorType.E_FIGHTER));
+      Host.Set(character.hitPointProperties, "_armorType", kamikaze ? HittableArmorType.E_KAMIKAZE : HittableArmorType.E_FIGHTER);
       Host.Set(character, "_powerProjectileOffset", new Vector3(0f, 1f, 0f));
       Host.Set(character, "_onomatopoeiaList", new List<GameObject>(onomatopoeias));
 
@@ -367,7 +377,7 @@ public partial class InGameSceneBuilder
         _enemyIds.Add(ch, _enemyIds.Count + 1);
       }
       CharacterControllerWalking walking = ch.GetComponent<CharacterControllerWalking>();
-      Log("enemy spawned: " + EnemyName(ch) + " on " + CellName(ch.CurrentGridCell) + " of " + walking.AssociatedPath.name
+      Log("enemy landed: " + EnemyName(ch) + " on " + CellName(ch.CurrentGridCell) + " of " + walking.AssociatedPath.name
         + ", heading for spot " + ch.ShootProperties.shootSpot + ", HP " + ch.hitPointProperties.hitPoint + "/" + ch.hitPointProperties.maxHitPoint);
     };
     // Heard after the WaveManager's own listener, so an enemy leaving the game is already back in

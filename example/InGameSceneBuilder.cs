@@ -301,6 +301,14 @@ public partial class InGameSceneBuilder
     Host.Reset();
   }
 
+  /// <summary>
+  /// False once the scene is destroyed: a later scene's static events are not this builder's.
+  /// </summary>
+  public bool SceneIsLive
+  {
+    get { return Waves != null; }
+  }
+
   private int _lastRescueSecond = -1;
 
   /// <summary>
@@ -324,6 +332,7 @@ public partial class InGameSceneBuilder
 
   private void FlowSceneIsReady()
   {
+    if (!SceneIsLive) return;
     SceneReady = true;
     Log("scene ready: mission " + Waves.CurrentMissionType + ", difficulty " + Waves.CurrentDifficulty + ", " + SpawnPoints.Count + " spawn points, " + Zones.Count + " destination zones");
   }
@@ -338,12 +347,14 @@ public partial class InGameSceneBuilder
 
   private void FlowUnitHasSpawn(Character ch)
   {
+    if (!SceneIsLive) return;
     EnemiesSpawned++;
     Log("enemy spawned: " + ch.characterType + " (" + ch.name + ") heading for " + ch.ShootProperties.shootZoneDestination.name + (ch.ShootProperties.shootSpot >= 0 ? " spot " + ch.ShootProperties.shootSpot : ""));
   }
 
   private void FlowCharacterDied(Character ch)
   {
+    if (!SceneIsLive) return;
     EnemiesKilled++;
   }
 
@@ -364,6 +375,7 @@ public partial class InGameSceneBuilder
 
   private void FlowMissionHasFinished(bool victory, WaveManager.EDifficulty difficulty)
   {
+    if (!SceneIsLive) return;
     MissionFinished = true;
     Victory = victory;
     Outcome = victory ? "victory" : "defeat";
@@ -372,39 +384,46 @@ public partial class InGameSceneBuilder
 
   private void FlowRescueStarted(bool victory, WaveManager.EDifficulty difficulty)
   {
+    if (!SceneIsLive) return;
     Log("rescue countdown started: " + RescueCountdown + " s, continue possible");
   }
 
   private void FlowRescueFinished(bool victory, WaveManager.EDifficulty difficulty)
   {
+    if (!SceneIsLive) return;
     Log("rescue team arrived: countdown over");
   }
 
   private void FlowReallyFinishedEarly(bool victory, WaveManager.EDifficulty difficulty)
   {
+    if (!SceneIsLive) return;
     Log("final event: mission really finished early (" + (victory ? "victory" : "defeat") + ")");
   }
 
   private void FlowReallyFinished(bool victory, WaveManager.EDifficulty difficulty)
   {
+    if (!SceneIsLive) return;
     MissionReallyFinished = true;
     Log("final event: mission really finished (" + (victory ? "victory" : "defeat") + ")");
   }
 
   private void FlowSurrendered()
   {
+    if (!SceneIsLive) return;
     Outcome = "surrender";
     Log("mission surrendered");
   }
 
   private void FlowContinued()
   {
+    if (!SceneIsLive) return;
     Outcome = "continued";
     Log("continue used: continue #" + (Waves.NbContinueshasNeeded - 1) + ", enemies cleared, hut to be repaired");
   }
 
   private void FlowCrateReward(Crate crate, CratePattern.ERewardType reward, int amount)
   {
+    if (!SceneIsLive) return;
     Log("crate reward: " + reward + " x" + amount);
   }
 

@@ -112,17 +112,49 @@ public class MenuMode
     }
   }
 
+  /// <summary>
+  /// One line per label, or per object holding several labels (a row, an offer); labels of a panel
+  /// that is switched off (clipped out of its sliding panel) are not shown.
+  /// </summary>
   private static void PrintTexts(string title, GameObject root, TextWriter output)
   {
     output.WriteLine("[" + title + "]");
+    Transform group = null;
+    string line = null;
     foreach (UILabel label in root.GetComponentsInChildren<UILabel>())
     {
-      output.WriteLine("  " + PathBelow(root, label.transform) + ": " + label.text);
+      if (!Shown(root, label.transform))
+      {
+        continue;
+      }
+      Transform parent = label.transform.parent;
+      if (line != null && parent == group && parent != root.transform)
+      {
+        line += " | " + label.text;
+        continue;
+      }
+      if (line != null) output.WriteLine(line);
+      group = parent;
+      line = "  " + (parent == root.transform ? label.name : PathBelow(root, parent)) + ": " + label.text;
     }
+    if (line != null) output.WriteLine(line);
     foreach (UISlider slider in root.GetComponentsInChildren<UISlider>())
     {
       output.WriteLine("  " + PathBelow(root, slider.transform) + " = " + slider.sliderValue.ToString("0.00", CultureInfo.InvariantCulture));
     }
+  }
+
+  private static bool Shown(GameObject root, Transform t)
+  {
+    for (Transform current = t; current != null && current != root.transform; current = current.parent)
+    {
+      UIPanel panel = current.GetComponent<UIPanel>();
+      if (panel != null && !panel.enabled)
+      {
+        return false;
+      }
+    }
+    return true;
   }
 
   private static string PathBelow(GameObject root, Transform t)

@@ -9,14 +9,6 @@ public class AudioManager : MonoBehaviour
 {
   private static float _volume = 0.5f;
 
-  public static float Volume
-  {
-    get
-    {
-      return _volume;
-    }
-  }
-
   public static void SetVolume(float volume)
   {
     _volume = Mathf.Clamp01(volume);

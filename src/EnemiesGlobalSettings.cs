@@ -43,11 +43,7 @@ public class EnemiesGlobalSettings : MonoBehaviour
 
   private float Increase(int baseValue, float percentPerDifficulty)
   {
-    int difficulty = 0;
-    if (CavemenSingleton.DifficultyManager != null)
-    {
-      difficulty = CavemenSingleton.DifficultyManager.CurrentDifficulty;
-    }
+    int difficulty = CavemenSingleton.DifficultyManager.CurrentDifficulty;
     return baseValue * (1.0f + difficulty * percentPerDifficulty / 100.0f);
   }
 }

@@ -82,7 +82,7 @@ public abstract class Hittable : MonoBehaviour
   /// </summary>
   public void ResurectWithRatio(float ratio)
   {
-    hitPointProperties.hitPoint = Mathf.CeilToInt(hitPointProperties.maxHitPoint * ratio);
+    hitPointProperties.hitPoint = Mathf.RoundToInt(hitPointProperties.maxHitPoint * ratio);
     SpecificResurrect();
     RaiseHitPointHasChanged();
   }

@@ -50,6 +50,7 @@ public class DamageTests : IDisposable
     Character shooter = Enemy(HittableArmorType.E_FIGHTER);
     shooter.ShootProperties.DamageProperties.DamageMin = 4;
     shooter.ShootProperties.DamageProperties.DamageMax = 6;
+    Host.Frame();
 
     hut.Hit(shooter.ShootProperties.DamageProperties);
     Host.Frame();
@@ -68,6 +69,51 @@ public class DamageTests : IDisposable
     Assert.Equal(Color.red, renderer.material.color);
     Host.Run(0.2f);
     Assert.Equal(Color.white, renderer.material.color);
+
+    // Leaving the game flow puts the life bar back to full.
+    CavemenSingleton.InGameFlow.SetInGameFlowState(CavemenInGameFlow.E_INGAME_STATE.DISABLED);
+    Assert.Equal(1f, hpBar.localScale.x, 3);
+  }
+
+  [Fact]
+  public void EnemiesOfAHigherDifficultyLevelComeStronger()
+  {
+    Character enemy = Enemy(HittableArmorType.E_FIGHTER);
+    Host.Set(CavemenSingleton.DifficultyManager, "_startDifficulty", 2);
+    Host.Set(enemy, "_baseHp", 20);
+    Host.Set(enemy, "_baseDamage", 5);
+    Host.Set(enemy, "_basePoints", 10);
+    Host.Set(_scene.EnemiesSettings, "_damagePercentPerDifficulty", 20f);
+
+    enemy.OverrideStatFromDifficulty();
+
+    Assert.Equal(24, enemy.hitPointProperties.maxHitPoint);
+    Assert.Equal(24, enemy.hitPointProperties.hitPoint);
+    Assert.Equal(7, enemy.ShootProperties.DamageProperties.DamageMax);
+    Assert.Equal(12, enemy.scoreProperties.numberOfPoint);
+  }
+
+  [Fact]
+  public void APassiveFoodRegenerationHealsTheHutAndShowsItsFeedbackWhileItLasts()
+  {
+    Hut hut = _scene.Hut;
+    hut.Hit(Damage(50, PowerCard.EEffectType.FIRE));
+    GameObject regenObject = new GameObject("FoodRegen");
+    regenObject.SetActive(false);
+    PassiveFoodRegenController regen = regenObject.AddComponent<PassiveFoodRegenController>();
+    SimpleFx feedback = (SimpleFx)Host.Get(hut, "_foodRegenFeedback");
+
+    regenObject.SetActive(true);
+    Host.Run(4.5f);
+
+    Assert.Equal(52, hut.hitPointProperties.hitPoint);
+    Assert.True(feedback.Playing);
+    GameObject icon = (GameObject)Host.Get(CavemenSingleton.HUDInGameCardEffectManager, "_foodRegenIcon");
+    Assert.True(icon.activeSelf);
+
+    regenObject.SetActive(false);
+    Assert.False(feedback.Playing);
+    Assert.False(icon.activeSelf);
   }
 
   [Fact]

@@ -64,7 +64,7 @@ public class HudTests : IDisposable
   }
 
   [Fact]
-  public void GoingToTheBackgroundOpensThePausePanel()
+  public void GoingToTheBackgroundOpensThePausePanelWhoseMenuButtonLoadsTheMenu()
   {
     Host.Run(0.1f);
 
@@ -72,6 +72,11 @@ public class HudTests : IDisposable
 
     Assert.True(InGameScene.Paused);
     Assert.True(_scene.Hud.pausePanel.gameObject.activeSelf);
+
+    MenuSceneBuilder.RegisterLevel();
+    Click(_scene.MenuButton);
+    Assert.Equal("MainMenu", Application.loadedLevelName);
+    Assert.Null(CavemenSingleton.Hut);
   }
 
   [Fact]
@@ -88,7 +93,7 @@ public class HudTests : IDisposable
   }
 
   [Fact]
-  public void ConfirmingTheExitSurrendersTheMissionAndTheMenuButtonLoadsTheMenu()
+  public void ConfirmingTheExitSurrendersTheMission()
   {
     Host.Run(0.1f);
     bool surrendered = false;
@@ -110,9 +115,6 @@ public class HudTests : IDisposable
     Assert.Empty(NotificationsManager.OpenPopups);
     Assert.False(_scene.Hud.pausePanel.gameObject.activeSelf);
     Assert.Equal(CavemenInGameFlow.E_INGAME_STATE.MENU, CavemenSingleton.InGameFlow.State);
-
-    Click(_scene.MenuButton);
-    Assert.Equal("MainMenu", Application.loadedLevelName);
   }
 
   [Fact]
@@ -128,6 +130,27 @@ public class HudTests : IDisposable
   }
 
   [Fact]
+  public void TheRangeRingsLieAroundTheBunkerAtTheirDistances()
+  {
+    Host.Run(0.1f);
+
+    RangeFeedback shortRange = RangeFeedback.GetInstance(RangeData.ERange.E_RANGE_SHORT);
+    Assert.True(shortRange.Activated);
+    GameObject ring = (GameObject)Host.Get(shortRange, "_container");
+    Assert.True(ring.transform.childCount > 0);
+    Vector3 center = _scene.Bunker.GetStartPoint();
+    foreach (Transform dot in ring.transform)
+    {
+      Vector3 flat = dot.position - center;
+      flat.y = 0f;
+      Assert.Equal(6f, flat.magnitude, 2);
+    }
+
+    shortRange.Activated = false;
+    Assert.False(ring.activeSelf);
+  }
+
+  [Fact]
   public void TheFlagIsRaisedOnAVictoryOnly()
   {
     Host.Run(0.1f);
@@ -138,6 +161,24 @@ public class HudTests : IDisposable
     _scene.Waves.HandleVictoryOrGameOverDebug(true);
     Assert.True(_scene.NormalFlagObject.activeSelf);
     Assert.True(_scene.NormalFlagObject.GetComponent<Animation>().isPlaying);
+    Assert.False(_scene.RussianFlagObject.activeSelf);
+  }
+
+  [Fact]
+  public void InRussianTheOtherFlagNeedsTheBuildSetting()
+  {
+    Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.General, "Language", "E_LANG_RUSSIAN");
+    try
+    {
+      Host.Run(0.1f);
+      _scene.Waves.HandleVictoryOrGameOverDebug(true);
+    }
+    finally
+    {
+      Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.General, "Language", "E_LANG_ENGLISH");
+    }
+
+    Assert.True(_scene.NormalFlagObject.activeSelf);
     Assert.False(_scene.RussianFlagObject.activeSelf);
   }
 }

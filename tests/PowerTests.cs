@@ -18,11 +18,12 @@ public class PowerTests : IDisposable
     _scene.AutomaticDefence = automaticDefence;
     _scene.Output = _output.Add;
     _scene.Build();
+    // The deck makes its cards' controllers in its Start, on the first frame.
+    Host.Frame();
   }
 
   public void Dispose()
   {
-    Input.SetTouches();
     Host.Reset();
   }
 

@@ -42,6 +42,13 @@ public class UserGameCenter
     rows.Insert(index, row);
   }
 
+  /// <summary>Removes every row of every leaderboard and the page read (the service is static: a test starts clean with it).</summary>
+  public void ClearRows()
+  {
+    _rows.Clear();
+    _loadedPage.Clear();
+  }
+
   /// <summary>
   /// Reads page number <paramref name="page"/> (1-based) of <paramref name="pageSize"/> rows: global
   /// positions (page - 1) * pageSize + 1 to page * pageSize. Success keeps that page for GetRankingAt;
