@@ -349,7 +349,6 @@ public partial class InGameSceneBuilder
 
     // Enemies come out of the pools: each is followed from its landing on. The handler leaves the
     // static event once its scene is gone.
-    Dictionary<Hittable, string> names = new Dictionary<Hittable, string>();
     CharacterControllerSpawn.SpawnUnit onSpawn = null;
     onSpawn = delegate (Character character)
     {
@@ -358,12 +357,12 @@ public partial class InGameSceneBuilder
         CharacterControllerSpawn.UnitHasSpawn -= onSpawn;
         return;
       }
-      if (!names.ContainsKey(character))
+      if (!lastHitPoints.ContainsKey(character))
       {
-        names[character] = character.characterType + "#" + (names.Count + 1);
         character.HitPointHasChanged += delegate (Hittable hittable)
         {
-          DamageLogHitPoints(lastHitPoints, hittable, names[hittable]);
+          Character hitCharacter = (Character)hittable;
+          DamageLogHitPoints(lastHitPoints, hittable, EnemyName(hitCharacter) + " (" + hitCharacter.LastHitInfo.PowerType + ")");
         };
       }
       lastHitPoints[character] = character.hitPointProperties.hitPoint;

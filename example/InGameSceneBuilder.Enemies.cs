@@ -224,6 +224,8 @@ public partial class InGameSceneBuilder
       Host.Set(character.hitPointProperties, "_armorType", kamikaze ? HittableArmorType.E_KAMIKAZE : HittableArmorType.E_FIGHTER);
       Host.Set(character, "_powerProjectileOffset", new Vector3(0f, 1f, 0f));
       Host.Set(character, "_onomatopoeiaList", new List<GameObject>(onomatopoeias));
+      // The loot part's tables, made before the prefabs.
+      Host.Set(character, "_lootTableSet", LootTables);
 
       BoxCollider box = prefab.AddComponent<BoxCollider>();
       box.center = new Vector3(0f, 1f, 0f);
@@ -434,7 +436,7 @@ public partial class InGameSceneBuilder
 
   /// <summary>
   /// Reads the live enemies' state every frame and tells what changed: a cell entered, a wait
-  /// behind an occupied cell, a shoot spot reached, a stone thrown.
+  /// behind an occupied cell, a shoot spot reached, a stone thrown, the stop at the mission's end.
   /// </summary>
   private class EnemyWatcher : MonoBehaviour
   {
@@ -446,17 +448,13 @@ public partial class InGameSceneBuilder
       public Character.ECharacterState State;
       public bool Blocked;
       public float TimeSinceLastShot;
+      public Type Controller;
     }
 
     private Dictionary<Character, Seen> _seen = new Dictionary<Character, Seen>();
 
     private void LateUpdate()
     {
-      if (Builder.Waves == null)
-      {
-        return;
-      }
-
       foreach (GameObject go in Builder.Waves.ActiveEnnemies)
       {
         Character ch = go.GetComponent<Character>();
@@ -504,6 +502,13 @@ public partial class InGameSceneBuilder
           Builder.Log("enemy shoots at the hut: " + Builder.EnemyName(ch));
         }
         seen.TimeSinceLastShot = shooting.enabled ? shooting.TimeSinceLastShot : 0f;
+
+        Type controller = ch.controller.GetCurrentControllerType();
+        if (controller == typeof(CharacterControllerEndGame) && seen.Controller != controller)
+        {
+          Builder.Log("enemy stops for the end of the mission: " + Builder.EnemyName(ch) + (ch.GetComponent<CharacterControllerEndGame>().victory ? " (players' victory)" : " (players' defeat)"));
+        }
+        seen.Controller = controller;
       }
     }
   }

@@ -41,8 +41,8 @@ public partial class InGameSceneBuilder
     Host.Set(LootDrops, "_foodTokenPrefab", NewLootablePrefab<LootableFoodTokenController>("FoodToken", "_soundTokenDrop"));
     Host.Set(LootDrops, "_stoneCoinsTokenPrefab", NewLootablePrefab<LootableStoneCoinsTokenController>("StoneCoinsToken", "_soundStoneCoinsDrop"));
     Host.Set(LootDrops, "_longerPowerTokenPrefab", NewLootablePrefab<LootableLongerPowerTokenController>("LongerPowerToken", "_soundTokenDrop"));
-    Host.Set(LootDrops, "_powerCardPrefab", NewLootablePrefab<LootablePowerCardController>("PowerCardLoot", "_soundCardDrop"));
-    Host.Set(LootDrops, "_passiveCardPrefab", NewLootablePrefab<LootablePassiveCardController>("PassiveCardLoot", "_soundCardDrop"));
+    Host.Set(LootDrops, "_powerCardPrefab", NewLootablePrefab<LootablePowerCardController>("PowerCardLoot", "_soundCardDrop", "_soundCardCollect"));
+    Host.Set(LootDrops, "_passiveCardPrefab", NewLootablePrefab<LootablePassiveCardController>("PassiveCardLoot", "_soundCardDrop", "_soundCardCollect"));
   }
 
   /// <summary>
@@ -110,19 +110,24 @@ public partial class InGameSceneBuilder
   }
 
   /// <summary>
-  /// A lootable: its controller, a glow renderer, its drop sound, and the drop, idle and
-  /// disappear animations and the loot effect it takes from FXManager.
+  /// A lootable: its controller, a glow renderer, its sounds (drop, and collect for the cards), and
+  /// the drop, idle and disappear animations and the loot effect it takes from FXManager.
   /// </summary>
-  private GameObject NewLootablePrefab<T>(string name, string dropSoundField) where T : ILootableItemController
+  private GameObject NewLootablePrefab<T>(string name, params string[] soundFields) where T : ILootableItemController
   {
     GameObject prefab = Host.Prefab(name);
     T controller = prefab.AddComponent<T>();
     GameObject glow = new GameObject("Glow");
     glow.transform.parent = prefab.transform;
-    Host.Set(controller, "_glowRenderer", glow.AddComponent<MeshRenderer>());
-    GameObject sound = new GameObject("DropSound");
-    sound.transform.parent = prefab.transform;
-    Host.Set(controller, dropSoundField, sound.AddComponent<SimpleFx>());
+    MeshRenderer glowRenderer = glow.AddComponent<MeshRenderer>();
+    glowRenderer.sharedMaterial = new Material();
+    Host.Set(controller, "_glowRenderer", glowRenderer);
+    foreach (string soundField in soundFields)
+    {
+      GameObject sound = new GameObject(soundField);
+      sound.transform.parent = prefab.transform;
+      Host.Set(controller, soundField, sound.AddComponent<SimpleFx>());
+    }
     Host.Set(controller, "_onFloorDuration", 6f);
     Host.Set(controller, "_droppingRotationAnimPrefab", NewLootAnimationPrefab(name + "Drop", 0.5f));
     Host.Set(controller, "_idleAnimationPrefab", NewLootAnimationPrefab(name + "Idle", 1f));

@@ -83,6 +83,10 @@ public partial class InGameSceneBuilder
   public void Build()
   {
     UnityEngine.Random.seed = Seed;
+    // A scene torn down before its first frame never started its spawn points, zones and wave
+    // manager, so their share of the static readiness count is still raised: this scene counts
+    // from zero.
+    typeof(WaveManager).GetField("_nbShootZoneAndSpawnPointAwakenButNotStarted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
     Host.LoadScene(BuildScene);
     HookFlowOutput();
     HookEnemyOutput();
@@ -348,8 +352,8 @@ public partial class InGameSceneBuilder
   private void FlowUnitHasSpawn(Character ch)
   {
     if (!SceneIsLive) return;
+    // The landing itself is printed by the enemies' hook.
     EnemiesSpawned++;
-    Log("enemy spawned: " + ch.characterType + " (" + ch.name + ") heading for " + ch.ShootProperties.shootZoneDestination.name + (ch.ShootProperties.shootSpot >= 0 ? " spot " + ch.ShootProperties.shootSpot : ""));
   }
 
   private void FlowCharacterDied(Character ch)

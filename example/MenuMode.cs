@@ -130,7 +130,7 @@ public class MenuMode
       Transform parent = label.transform.parent;
       if (line != null && parent == group && parent != root.transform)
       {
-        line += " | " + label.text;
+        if (label.text.Length > 0) line += " | " + label.text;
         continue;
       }
       if (line != null) output.WriteLine(line);

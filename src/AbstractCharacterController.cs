@@ -7,21 +7,14 @@ using UnityEngine;
 public abstract class AbstractCharacterController : MonoBehaviour
 {
   private Character _character;
+  private CavemenInGameFlow _inGameFlow;
 
   /// <summary>
-  /// The character this controller drives, on the same GameObject. Read on first use, since the
-  /// character's own Awake can disable this controller before this Awake has run.
+  /// The character this controller drives, on the same GameObject.
   /// </summary>
   protected Character Character
   {
-    get
-    {
-      if (_character == null)
-      {
-        _character = GetComponent<Character>();
-      }
-      return _character;
-    }
+    get { return _character; }
   }
 
   private void Awake()
@@ -29,27 +22,18 @@ public abstract class AbstractCharacterController : MonoBehaviour
     _character = GetComponent<Character>();
 
     // Pause and resume reach every controller, enabled or not, for the life of the character.
-    if (CavemenSingleton.InGameFlow != null)
-    {
-      _inGameFlow = CavemenSingleton.InGameFlow;
-      _inGameFlow.PauseEvent += SpecificOnPause;
-      _inGameFlow.ResumeEvent += SpecificOnResume;
-    }
+    _inGameFlow = CavemenSingleton.InGameFlow;
+    _inGameFlow.PauseEvent += SpecificOnPause;
+    _inGameFlow.ResumeEvent += SpecificOnResume;
 
     SpecificAwake();
   }
 
   private void OnDestroy()
   {
-    if (_inGameFlow != null)
-    {
-      _inGameFlow.PauseEvent -= SpecificOnPause;
-      _inGameFlow.ResumeEvent -= SpecificOnResume;
-      _inGameFlow = null;
-    }
+    _inGameFlow.PauseEvent -= SpecificOnPause;
+    _inGameFlow.ResumeEvent -= SpecificOnResume;
   }
-
-  private CavemenInGameFlow _inGameFlow;
 
   protected virtual void SpecificAwake()
   {

@@ -24,11 +24,6 @@ public abstract class AbstractFx : MonoBehaviour
     set { _speed = value; }
   }
 
-  public bool Flying
-  {
-    get { return _flying; }
-  }
-
   public void SetSource(Vector3 source)
   {
     _source = source;

@@ -55,10 +55,6 @@ public class CameraController : MonoBehaviour
   private Vector3 GetGroundPointInView()
   {
     Ray ray = camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.0f));
-    if (ray.direction.y == 0.0f)
-    {
-      return new Vector3(ray.origin.x, 0.0f, ray.origin.z);
-    }
     return ray.GetPoint(-ray.origin.y / ray.direction.y);
   }
 

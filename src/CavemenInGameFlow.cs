@@ -5,7 +5,8 @@ using System;
 /// The in-game flow: INGAME while the mission is played, MENU once it is over (or while the
 /// continue offer is shown), DISABLED when the game is set aside (a confirmation popup, leaving the
 /// scene). The pause is part of the same state: InGameScene's and MenuFlow's pause and exit members
-/// read and change this one. Gameplay runs only while InGame.
+/// read and change this one. Gameplay runs only while InGame. It stays CavemenSingleton.InGameFlow
+/// until another flow wakes: the scene's objects unsubscribe from it while they are destroyed.
 /// </summary>
 public class CavemenInGameFlow : MonoBehaviour
 {
@@ -56,11 +57,6 @@ public class CavemenInGameFlow : MonoBehaviour
   void Start()
   {
     SetInGameFlowState(_startState);
-  }
-
-  void OnDestroy()
-  {
-    if (CavemenSingleton.InGameFlow == this) CavemenSingleton.InGameFlow = null;
   }
 
   public void SetInGameFlowState(E_INGAME_STATE state)

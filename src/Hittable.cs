@@ -48,15 +48,15 @@ public abstract class Hittable : MonoBehaviour
     int damage = (int)((1.0f - forestRatio) * (info.Damage * CoverRatio(info) * ArmorDamageTypeRatio(info)));
     hitPointProperties.hitPoint -= damage;
 
-    RaiseHitPointHasChanged();
-
     if (IsAlive)
     {
       SpecificHit(info);
+      RaiseHitPointHasChanged();
     }
     else
     {
       SpecificDeath(info);
+      RaiseHitPointHasChanged();
       if (onHittableDiedEvent != null)
       {
         onHittableDiedEvent(this);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Where the player points on screen in game (the touch, or the middle of the touches), as
@@ -53,10 +52,6 @@ public class InGameCursor
   {
     get
     {
-      if (CavemenSingleton.CameraControllerInstance == null || CavemenSingleton.WaveManagerInstance == null)
-      {
-        return null;
-      }
       Camera camera = CavemenSingleton.CameraControllerInstance.gameObject.camera;
       if (camera == null)
       {

@@ -4,7 +4,8 @@ using System;
 /// <summary>
 /// The menu side of the in-game flow: whether the player is in a mission, and the start of the exit
 /// from the in-game scene. It keeps no state of its own: it reads and drives CavemenInGameFlow, so
-/// InGameScene's exit members and these are one.
+/// InGameScene's exit members and these are one. Like the in-game flow it stays
+/// CavemenSingleton.MenuFlow until another wakes.
 /// </summary>
 public class MenuFlow : MonoBehaviour
 {
@@ -27,11 +28,6 @@ public class MenuFlow : MonoBehaviour
   void Awake()
   {
     CavemenSingleton.MenuFlow = this;
-  }
-
-  void OnDestroy()
-  {
-    if (CavemenSingleton.MenuFlow == this) CavemenSingleton.MenuFlow = null;
   }
 
   /// <summary>

@@ -4,8 +4,9 @@ using Valbezo.Game;
 
 /// <summary>
 /// The score of the mission being played: the points of the enemies killed and the time spent in
-/// game. When the mission really ends, the best score and best time of its difficulty are kept and
-/// the games played are counted.
+/// game. When the mission ends for good (a victory at once; a defeat with the final events, after
+/// the rescue countdown or a surrender, since a continue may still resume it), the best score and
+/// best time of its difficulty are kept and the games played are counted.
 /// </summary>
 public class ScoreManager : MonoBehaviour
 {
@@ -46,12 +47,14 @@ public class ScoreManager : MonoBehaviour
   private void OnEnable()
   {
     Character.OnDieAction += CharacterHasDied;
+    WaveManager.MissionHasFinishedEvent += MissionHasFinished;
     WaveManager.MissionHasReallyFinishedEvent += MissionHasReallyFinished;
   }
 
   private void OnDisable()
   {
     Character.OnDieAction -= CharacterHasDied;
+    WaveManager.MissionHasFinishedEvent -= MissionHasFinished;
     WaveManager.MissionHasReallyFinishedEvent -= MissionHasReallyFinished;
   }
 
@@ -81,7 +84,26 @@ public class ScoreManager : MonoBehaviour
     }
   }
 
+  /// <summary>
+  /// A victory has no rescue countdown and no final events: the mission ends here.
+  /// </summary>
+  private void MissionHasFinished(bool isVictory, WaveManager.EDifficulty difficulty)
+  {
+    if (isVictory)
+    {
+      StoreMissionEnd(difficulty);
+    }
+  }
+
   private void MissionHasReallyFinished(bool isVictory, WaveManager.EDifficulty difficulty)
+  {
+    if (!isVictory)
+    {
+      StoreMissionEnd(difficulty);
+    }
+  }
+
+  private void StoreMissionEnd(WaveManager.EDifficulty difficulty)
   {
     UserSettings settings = UserSettings.Instance;
     if (_nbPoints > HighScore(difficulty))

@@ -13,7 +13,7 @@ public class StatsManager : MonoBehaviour
     private int _nbUsedContinues;
 
     /// <summary>
-    /// All subscriptions are made here and none are removed in this class.
+    /// All subscriptions are made here; OnDestroy removes those that outlive the scene.
     /// </summary>
     void Start()
     {
@@ -44,6 +44,25 @@ public class StatsManager : MonoBehaviour
 
         PauseCavemenScreen.OnTryAgainClicked += OnTryAgainClicked;
         PauseCavemenScreen.OnBackToMenuClicked += OnBackToMenuClicked;
+    }
+
+    /// <summary>
+    /// The in-game scene is built again for each mission, while the static events and the shop
+    /// stay: without this, each old manager would log every event once more.
+    /// </summary>
+    void OnDestroy()
+    {
+        UserGameCenter.onAchievementUnlocked -= OnAchievementCompletedEvent;
+        WatchVideo.OnFreeCoinOfferReceived -= OnFreeCoinOfferReceivedEvent;
+        WaveManager.MissionHasFinishedEvent -= EndMission;
+        WaveManager.ContinueHasBeenUsedEvent -= ContinueHasBeenUsed;
+        Valbezo.GetMoreGames.OnGetMoreGamesClicked -= OnGetMoreGamesClicked;
+        TutoPopupsManager.OnFinishTuto -= OnEndTuto;
+        foreach(var itAssetSectionName in Valbezo.Shop.Instance.ShopEntryNames){
+            Valbezo.Shop.Instance.GetShopEntry(itAssetSectionName).PurchaseCompleted -= ShopEntryPurchaseCompleted;
+        }
+        PauseCavemenScreen.OnTryAgainClicked -= OnTryAgainClicked;
+        PauseCavemenScreen.OnBackToMenuClicked -= OnBackToMenuClicked;
     }
 
     private void OnChangedState(CavemenInGameFlow.E_INGAME_STATE newState)

@@ -65,10 +65,6 @@ public class TouchInputController : MonoBehaviour
   private Vector3 GroundPointAt(Vector2 screenPosition)
   {
     Ray ray = camera.ScreenPointToRay(screenPosition);
-    if (ray.direction.y == 0.0f)
-    {
-      return new Vector3(ray.origin.x, 0.0f, ray.origin.z);
-    }
     return ray.GetPoint(-ray.origin.y / ray.direction.y);
   }
 }

@@ -199,6 +199,43 @@ public class EnemyTests : IDisposable
   }
 
   [Fact]
+  public void AnEffectGoesBackToItsPoolWhenItEndsAndIsHandedOutAgain()
+  {
+    GameObject prefab = Host.Prefab("Puff");
+    Host.Set(prefab.AddComponent<SimpleFx>(), "_duration", 0.5f);
+    GameObject fx = _scene.Effects.GetInstanceByPrefab(prefab);
+    List<GameObject> ended = new List<GameObject>();
+    fx.GetComponent<SimpleFx>().StartFx(delegate(GameObject go)
+    {
+      ended.Add(go);
+      go.GetComponent<AutoDisposablePooledObject>().AutoDispose();
+    });
+
+    Host.Run(0.4f);
+    Assert.Empty(ended);
+    Host.Run(0.2f);
+    Assert.Equal(new List<GameObject>() { fx }, ended);
+    Assert.False(fx.activeSelf);
+    Assert.Same(fx, _scene.Effects.GetInstanceByPrefab(prefab));
+    Assert.True(fx.activeSelf);
+    Assert.NotSame(fx, _scene.Effects.GetInstanceByPrefab(prefab));
+  }
+
+  [Fact]
+  public void TheCameraSlidesToLookAtTheHutThenCallsBack()
+  {
+    bool arrived = false;
+    _scene.CameraControl.GoToHut(delegate() { arrived = true; });
+    Host.Run(0.5f);
+    Assert.False(arrived);
+    Assert.True(Host.RunUntil(delegate() { return arrived; }, 1f));
+
+    Ray ray = _scene.Camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
+    Vector3 ground = ray.GetPoint(-ray.origin.y / ray.direction.y);
+    Assert.True((ground - _scene.Hut.transform.position).magnitude < 0.01f);
+  }
+
+  [Fact]
   public void TurnsStopWhileThePlayIsPausedAndTheIconsShowTheSlowDown()
   {
     Character ch = Send(Character.ECharacterType.E_BASIC_FIGHTER, 0);

@@ -197,6 +197,28 @@ public class MenuTests : IDisposable
   }
 
   [Fact]
+  public void TheDollarPopupPausesAGameAndResumesItOnlyWhenItWasTheOneToPauseIt()
+  {
+    Host.Reset();
+    InGameSceneBuilder game = new InGameSceneBuilder();
+    game.Output = null;
+    game.Build();
+    Host.Run(0.1f);
+    PopupDollar popup = Host.Prefab("PopupDollar").AddComponent<PopupDollar>();
+    Transform anchor = new GameObject("Anchor").transform;
+
+    NotificationsManager.AskForPopup(popup, anchor);
+    Assert.True(InGameScene.Paused);
+    NotificationsManager.OpenPopups[0].SendMessage("OnExit");
+    Assert.False(InGameScene.Paused);
+
+    InGameScene.Pause();
+    NotificationsManager.AskForPopup(popup, anchor);
+    NotificationsManager.OpenPopups[0].SendMessage("OnExit");
+    Assert.True(InGameScene.Paused);
+  }
+
+  [Fact]
   public void AnAdIsQueuedOnEverySecondReturnToTheMenuOnlyOnceTheTutorialHasEnded()
   {
     CavemenInGameFlow flow = CavemenSingleton.InGameFlow;

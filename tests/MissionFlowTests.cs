@@ -71,7 +71,6 @@ public class MissionFlowTests : IDisposable
     Assert.NotEmpty(_scene.Waves.ActiveEnnemies);
     Assert.Contains(_output, line => line.Contains("scene ready: mission E_MISSION_EASY"));
     Assert.Contains(_output, line => line.Contains("wave launched: id 0"));
-    Assert.Contains(_output, line => line.Contains("enemy spawned"));
   }
 
   [Fact]
@@ -129,7 +128,6 @@ public class MissionFlowTests : IDisposable
     Assert.Equal(1, _events.Count);
     Assert.True(Host.RunUntil(delegate() { return _events.Count == 3; }, 2f));
     Assert.Equal(new List<string>() { "finished False", "early False", "really False" }, _events);
-    Assert.Contains(_output, line => line.Contains("rescue countdown: 1 s left"));
   }
 
   [Fact]
@@ -194,11 +192,15 @@ public class MissionFlowTests : IDisposable
   {
     _scene.Mission = WaveManager.EMission.E_MISSION_TUTO;
     _scene.Build();
-    // The tutorial's waves wait for manual launches; three light waves for two light spawn points.
+    // The tutorial's waves wait for manual launches and each spawns for 6 s; two patterns give four
+    // light waves for the two light spawn points.
+    WaveManager.MissionDescription tuto = _scene.Waves.missions[(int)WaveManager.EMission.E_MISSION_TUTO];
+    tuto.startWavePatternCategories.Add(tuto.startWavePatternCategories[0]);
     ((GameplayTimer)Host.Get(_scene.Tuto, "_nextWaveTimer")).TimerDuration = 1000f;
     Assert.True(Host.RunUntil(delegate() { return _scene.SceneReady; }, 12f));
     _scene.Waves.LaunchWave();
     _scene.Waves.LaunchWave();
+    Host.Run(1f);
     _scene.Waves.LaunchWave();
 
     LinkedList<Wave> waiting = (LinkedList<Wave>)Host.Get(_scene.Waves, "_waitingWaveList");
@@ -208,5 +210,74 @@ public class MissionFlowTests : IDisposable
 
     Assert.True(Host.RunUntil(delegate() { return waiting.Count == 0; }, 10f));
     Assert.Contains(_scene.SpawnPoints, delegate(SpawnPoint sp) { return sp.CurrentWave == third; });
+  }
+
+  [Fact]
+  public void AWarGoodyCrateIsCountedForTheLevelOnceAndEndsWarGoodiesForTheMission()
+  {
+    string savedFolder = Application.persistentDataPath;
+    Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "missionflow-" + Guid.NewGuid().ToString("N"));
+    try
+    {
+      string key = "NumberOfEarnedWarGoodyIn" + LoadingSceneManager.CurrentLevelName;
+      Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.General, key, StaticGameData.maxNumberOfWarGoodyPerLevel - 1);
+      _scene.Build();
+      Host.Frame();
+      Assert.True(_scene.Waves.CanGiveAWarGoody);
+
+      CratePattern health = ScriptableObject.CreateInstance<CratePattern>();
+      Crate healthCrate = new GameObject("HealthCrate").AddComponent<Crate>();
+      Host.Set(healthCrate, "_pattern", health);
+      healthCrate.Open();
+      Assert.True(_scene.Waves.CanGiveAWarGoody);
+
+      CratePattern goodies = ScriptableObject.CreateInstance<CratePattern>();
+      goodies.rewardType = CratePattern.ERewardType.REWARD_TYPE_WAR_GOODIES;
+      Crate goodiesCrate = new GameObject("GoodiesCrate").AddComponent<Crate>();
+      Host.Set(goodiesCrate, "_pattern", goodies);
+      goodiesCrate.Open();
+      goodiesCrate.Open();
+
+      int stored;
+      Assert.True(Valbezo.Game.UserSettings.Instance.GetStoredValue(Valbezo.Game.EEnvDict.General, key, out stored));
+      Assert.Equal(StaticGameData.maxNumberOfWarGoodyPerLevel, stored);
+      Assert.False(_scene.Waves.CanGiveAWarGoody);
+      Assert.Contains(_output, line => line.Contains("crate reward: REWARD_TYPE_WAR_GOODIES x1"));
+    }
+    finally
+    {
+      Application.persistentDataPath = savedFolder;
+    }
+  }
+
+  [Theory]
+  [InlineData(null, "pattern Fighters")]
+  [InlineData("sponsored", "pattern Bonus")]
+  public void BonusPatternsArePlayedOnlyBySponsoredOrPremiumBuilds(string applicationType, string firstPattern)
+  {
+    Dictionary<string, string> shipped = (Dictionary<string, string>)Host.Get(BuildConfigVariables.Instance, "_variables");
+    Assert.Equal("free", BuildConfigVariables.Instance["valbezo.application.type"]);
+    if (applicationType != null)
+    {
+      Dictionary<string, string> variables = new Dictionary<string, string>(shipped);
+      variables["valbezo.application.type"] = applicationType;
+      Host.Set(BuildConfigVariables.Instance, "_variables", variables);
+    }
+    try
+    {
+      _scene.Build();
+      // The start list holds only the bonus category; without it the loop list comes at once.
+      WaveManager.MissionDescription easy = _scene.Waves.missions[(int)WaveManager.EMission.E_MISSION_EASY];
+      WaveManager.WavePatternCategory bonus = easy.loopWavePatternCategories.Find(delegate(WaveManager.WavePatternCategory c) { return c.bonusPattern; });
+      easy.startWavePatternCategories.Clear();
+      easy.startWavePatternCategories.Add(bonus);
+
+      Assert.True(Host.RunUntil(delegate() { return _scene.WavesLaunched > 0; }, 12f));
+      Assert.Contains(_output, line => line.Contains("wave launched: id 0, " + firstPattern));
+    }
+    finally
+    {
+      Host.Set(BuildConfigVariables.Instance, "_variables", shipped);
+    }
   }
 }

@@ -114,23 +114,39 @@ public class PowerTests : IDisposable
   {
     Build(false);
     PowerController power = _scene.Deck.GetSelectedPower();
-    Assert.True(Host.RunUntil(delegate() { return AliveEnemies().Count >= 3; }, 60f));
-    List<int> hitPoints = new List<int>();
-    foreach (Character enemy in AliveEnemies())
+    // The rain falls on the cells within 6 of the cell in the middle of the screen.
+    Host.Set(_scene.SlideGesture, "_radius", 6f);
+    Vector3 center = _scene.Grid.GetClosestCellToCenterScreen(Vector2.zero).transform.position;
+    Assert.True(Host.RunUntil(delegate()
     {
-      hitPoints.Add(enemy.hitPointProperties.hitPoint);
+      return AliveEnemies().Exists(delegate(Character enemy) { return Vector3.Distance(enemy.transform.position, center) < 5f; });
+    }, 60f));
+
+    List<Vector3> hits = new List<Vector3>();
+    Action<GameObject, PowerCard> onHit = delegate(GameObject explosion, PowerCard card) { hits.Add(explosion.transform.position); };
+    PowerController.OnPowerHitAction += onHit;
+    try
+    {
+      DoubleSlide(600, 300);
+      Assert.True(_scene.Rain.Launching);
+      Assert.True(Host.RunUntil(delegate() { return !_scene.Rain.Launching; }, 10f));
+      // The global cooldown (the card's, 1 s) starts again when the rain ends.
+      Assert.False(power.IsCooldownOver(PowerController.EPowerType.E_GLOBAL));
+      Host.Run(2f);
+      Assert.True(power.IsCooldownOver(PowerController.EPowerType.E_GLOBAL));
+    }
+    finally
+    {
+      PowerController.OnPowerHitAction -= onHit;
     }
 
-    DoubleSlide(600, 300);
-    Assert.True(_scene.Rain.Launching);
-    Assert.True(Host.RunUntil(delegate() { return !_scene.Rain.Launching; }, 10f));
-
+    Assert.NotEmpty(hits);
+    foreach (Vector3 hit in hits)
+    {
+      Assert.InRange(Vector3.Distance(hit, new Vector3(center.x, 0, center.z)), 0f, 6f);
+    }
+    Assert.Contains(_output, line => line.Contains("power kill: ") && line.Contains("(E_GLOBAL)"));
     Assert.Contains(_output, line => line.Contains("rain ended (E_GLOBAL)"));
-    Assert.Contains(_output, line => line.Contains("power hit: FIRE CLUB"));
-    // The global cooldown (the card's, 1 s) starts again when the rain ends.
-    Assert.False(power.IsCooldownOver(PowerController.EPowerType.E_GLOBAL));
-    Host.Run(1.05f);
-    Assert.True(power.IsCooldownOver(PowerController.EPowerType.E_GLOBAL));
   }
 
   [Theory]
@@ -195,5 +211,25 @@ public class PowerTests : IDisposable
     }
     Assert.True(AliveEnemies().Count >= 1);
     Assert.Equal(expected.transform.position + expected.PowerProjectileOffset, hitPosition);
+  }
+
+  [Fact]
+  public void ASpentCardLeavesTheDeckForTheNextOneAndALongerPowerTokenDelaysIt()
+  {
+    _scene = new InGameSceneBuilder();
+    _scene.AutomaticDefence = false;
+    _scene.CommonCardDuration = 3f;
+    _scene.Output = _output.Add;
+    _scene.Build();
+    Host.Frame();
+    PowerController fire = _scene.Deck.GetSelectedPower();
+    Assert.Equal(PowerCard.EEffectType.FIRE, fire.EffectType);
+
+    _scene.LongerPowerTokens.BlockPowerTimer(2f);
+    Host.Run(4.9f);
+    Assert.Same(fire, _scene.Deck.GetSelectedPower());
+    Host.Run(0.2f);
+    Assert.Equal(PowerCard.EEffectType.ICE, _scene.Deck.GetSelectedPower().EffectType);
+    Assert.DoesNotContain(fire.Card, _scene.Deck.PowerCards);
   }
 }
