@@ -22,6 +22,7 @@ public partial class InGameSceneBuilder
   public int LootDropped;
   public int LootPickedUp;
   public int SideMissionsSucceeded;
+  private HashSet<ILootableItemController> _lootPickedUp = new HashSet<ILootableItemController>();
 
   partial void BuildLootAndMissions()
   {
@@ -156,8 +157,8 @@ public partial class InGameSceneBuilder
     LootablePowerCardController.OnLootedEvent += PowerCardLooted;
     LootablePassiveCardController.OnLootedEvent += PassiveCardLooted;
     LootableLongerPowerTokenController.OnClickedEvent += LongerPowerTokenLooted;
-    LootablePowerCardController.OnDisapearedEvent += PowerCardDisappeared;
-    LootablePassiveCardController.OnDisapearedEvent += PassiveCardDisappeared;
+    LootDrops.LootHasGoneEvent += LootHasGone;
+    CavemenSingleton.AnimatedTextManager.TextWritten += LootTextWritten;
     Score.PointsHaveBeenEarnedEvent += PointsEarned;
     SideMissions.MissionHasSucceededEvent += SideMissionSucceeded;
     foreach (IMission mission in SideMissions.CurrentMissions)
@@ -185,44 +186,45 @@ public partial class InGameSceneBuilder
 
   private void PowerCardLooted(LootablePowerCardController lootable)
   {
-    if (SceneIsLive)
-    {
-      LootPickedUp++;
-      Log("loot picked up: power card " + lootable.ItemToLoot.EffectType + " " + lootable.ItemToLoot.ProjectileType);
-    }
+    LootPicked(lootable, "power card " + lootable.ItemToLoot.EffectType + " " + lootable.ItemToLoot.ProjectileType);
   }
 
   private void PassiveCardLooted(LootablePassiveCardController lootable)
   {
-    if (SceneIsLive)
-    {
-      LootPickedUp++;
-      Log("loot picked up: passive card");
-    }
+    LootPicked(lootable, "passive card");
   }
 
   private void LongerPowerTokenLooted(LootableLongerPowerTokenController lootable)
   {
-    if (SceneIsLive)
+    LootPicked(lootable, "longer power token");
+  }
+
+  /// <summary>
+  /// Food and stone coins tell their pickup only by the text they show over themselves.
+  /// </summary>
+  private void LootTextWritten(string text, string animationName, Transform target)
+  {
+    if (animationName == "FoodRegenFeedback" || animationName == "LootMoneyFeedback")
+    {
+      LootPicked(target.GetComponent<ILootableItemController>(), animationName == "FoodRegenFeedback" ? "food token +" + text : "stone coins +" + text);
+    }
+  }
+
+  private void LootPicked(ILootableItemController lootable, string what)
+  {
+    if (SceneIsLive && lootable != null)
     {
       LootPickedUp++;
-      Log("loot picked up: longer power token");
+      _lootPickedUp.Add(lootable);
+      Log("loot picked up: " + what);
     }
   }
 
-  private void PowerCardDisappeared(LootablePowerCardController lootable)
+  private void LootHasGone(ILootableItemController lootable)
   {
-    if (SceneIsLive)
+    if (!_lootPickedUp.Remove(lootable))
     {
-      Log("loot disappeared: power card");
-    }
-  }
-
-  private void PassiveCardDisappeared(LootablePassiveCardController lootable)
-  {
-    if (SceneIsLive)
-    {
-      Log("loot disappeared: passive card");
+      Log("loot disappeared: " + lootable.name + " left on the floor");
     }
   }
 

@@ -34,6 +34,7 @@ public class LootDropManager : MonoBehaviour
   private Pool _passiveCardPool;
 
   public event System.Action<LootItem, ILootableItemController> LootHasDroppedEvent;
+  public event System.Action<ILootableItemController> LootHasGoneEvent;
 
   private void Start()
   {
@@ -101,29 +102,44 @@ public class LootDropManager : MonoBehaviour
     if (item is FoodToken)
     {
       LootableFoodTokenController food = _foodTokenPool.GetInstance().GetComponent<LootableFoodTokenController>();
-      food.Init((FoodToken)item, _foodTokenPool.DisposeInstance);
+      food.Init((FoodToken)item, DisposeTo(_foodTokenPool));
       return food;
     }
     if (item is StoneCoinsToken)
     {
       LootableStoneCoinsTokenController coins = _stoneCoinsTokenPool.GetInstance().GetComponent<LootableStoneCoinsTokenController>();
-      coins.Init((StoneCoinsToken)item, _stoneCoinsTokenPool.DisposeInstance);
+      coins.Init((StoneCoinsToken)item, DisposeTo(_stoneCoinsTokenPool));
       return coins;
     }
     if (item is LongerPowerToken)
     {
       LootableLongerPowerTokenController longer = _longerPowerTokenPool.GetInstance().GetComponent<LootableLongerPowerTokenController>();
-      longer.Init((LongerPowerToken)item, _longerPowerTokenPool.DisposeInstance);
+      longer.Init((LongerPowerToken)item, DisposeTo(_longerPowerTokenPool));
       return longer;
     }
     if (item is PowerCard)
     {
       LootablePowerCardController power = _powerCardPool.GetInstance().GetComponent<LootablePowerCardController>();
-      power.Init((PowerCard)item, _powerCardPool.DisposeInstance);
+      power.Init((PowerCard)item, DisposeTo(_powerCardPool));
       return power;
     }
     LootablePassiveCardController passive = _passiveCardPool.GetInstance().GetComponent<LootablePassiveCardController>();
-    passive.Init((PassiveCard)item, _passiveCardPool.DisposeInstance);
+    passive.Init((PassiveCard)item, DisposeTo(_passiveCardPool));
     return passive;
+  }
+
+  /// <summary>
+  /// Gives a lootable that is done back to its pool, and tells who follows the loot.
+  /// </summary>
+  private Pool.DisposeCallback DisposeTo(Pool pool)
+  {
+    return delegate (GameObject go)
+    {
+      pool.DisposeInstance(go);
+      if (LootHasGoneEvent != null)
+      {
+        LootHasGoneEvent(go.GetComponent<ILootableItemController>());
+      }
+    };
   }
 }
