@@ -83,6 +83,8 @@ public partial class InGameSceneBuilder
   public void Build()
   {
     UnityEngine.Random.seed = Seed;
+    // The level the HUD's exit loads.
+    MenuSceneBuilder.RegisterLevel();
     // A scene torn down before its first frame never started its spawn points, zones and wave
     // manager, so their share of the static readiness count is still raised: this scene counts
     // from zero.
@@ -297,10 +299,12 @@ public partial class InGameSceneBuilder
   }
 
   /// <summary>
-  /// Ends the scene: drops the static subscriptions and destroys everything (Host.Reset).
+  /// Leaves the scene as the game does (the exit event, the flow disabled), drops the static
+  /// subscriptions and destroys everything (Host.Reset).
   /// </summary>
   public void Teardown()
   {
+    if (SceneIsLive) Menu.StartExitInGameScene();
     UnhookFlowOutput();
     Host.Reset();
   }

@@ -40,6 +40,8 @@ public class CharacterControllerSpawn: AbstractCharacterController
 
     private void Update()
     {
+        if (CavemenSingleton.InGameFlow.InGame == false)
+            return;
         if (_falling)
         {
             _pos.y -= _speed * Time.deltaTime;

@@ -16,6 +16,11 @@ public class LoadingSceneManager
   public static void StartLoadingLevel(string levelName)
   {
     Debug.Log("[LoadingSceneManager] Loading " + levelName);
+    // Leaving the in-game scene starts its exit first, so its listeners let go of it.
+    if (CavemenSingleton.MenuFlow != null)
+    {
+      CavemenSingleton.MenuFlow.StartExitInGameScene();
+    }
     Application.LoadLevel(levelName);
   }
 }

@@ -3,8 +3,8 @@ using System;
 
 /// <summary>
 /// The menu side of the in-game flow: whether the player is in a mission, and the start of the exit
-/// from the in-game scene. It keeps no state of its own: it reads and drives CavemenInGameFlow, so
-/// InGameScene's exit members and these are one. Like the in-game flow it stays
+/// from the in-game scene. Beyond whether the exit has started it keeps no state: it reads and drives
+/// CavemenInGameFlow, so InGameScene's exit members and these are one. Like the in-game flow it stays
 /// CavemenSingleton.MenuFlow until another wakes.
 /// </summary>
 public class MenuFlow : MonoBehaviour
@@ -31,10 +31,10 @@ public class MenuFlow : MonoBehaviour
   }
 
   /// <summary>
-  /// Leaves the in-game scene: listeners drop their subscriptions, the flow is disabled, then the
-  /// given level is loaded.
+  /// The in-game scene is being left: listeners drop their subscriptions and the flow is disabled;
+  /// loading the next level is the caller's part. Once started, the exit is not repeated.
   /// </summary>
-  public void ExitInGameScene(string levelName)
+  public void StartExitInGameScene()
   {
     if (_exiting) return;
 
@@ -43,7 +43,5 @@ public class MenuFlow : MonoBehaviour
 
     if (CavemenSingleton.InGameFlow != null)
       CavemenSingleton.InGameFlow.SetInGameFlowState(CavemenInGameFlow.E_INGAME_STATE.DISABLED);
-
-    Application.LoadLevel(levelName);
   }
 }

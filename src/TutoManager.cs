@@ -1,4 +1,5 @@
 using UnityEngine;
+using Valbezo.Game;
 
 /// <summary>
 /// The tutorial mission's script. In a scripted mission the waves wait for this manager: it launches
@@ -34,6 +35,9 @@ public class TutoManager : MonoBehaviour
   private bool _missionIsScripted;
   [SerializeField]
   private bool _missionIsNotLoosable;
+  // The tutorial this mission teaches, announced when it is won.
+  [SerializeField]
+  private string _tutoName = "TutoLoot";
   // Seconds between the scene being ready (or the field being clear) and the next wave.
   [SerializeField]
   private float _delayBeforeNextWave = 2f;
@@ -63,6 +67,7 @@ public class TutoManager : MonoBehaviour
     _nextWaveTimer.Init();
     _nextWaveTimer.timerEndedEvent += LaunchScriptedWave;
     WaveManager.SceneIsReadyEvent += ScheduleNextWave;
+    WaveManager.MissionHasFinishedEvent += MissionHasFinished;
   }
 
   void Start()
@@ -77,6 +82,7 @@ public class TutoManager : MonoBehaviour
   void OnDestroy()
   {
     WaveManager.SceneIsReadyEvent -= ScheduleNextWave;
+    WaveManager.MissionHasFinishedEvent -= MissionHasFinished;
     if (_missionIsScripted && _waveManager != null) _waveManager.notAnyoneLeft -= FieldIsClear;
     if (_instance == this) _instance = null;
   }
@@ -103,5 +109,17 @@ public class TutoManager : MonoBehaviour
     if (_waveManager.MissionIsFinished) return;
 
     _waveManager.LaunchWave();
+  }
+
+  /// <summary>
+  /// A tutorial mission won ends the tutorial: it is kept in the user's profile and announced.
+  /// </summary>
+  private void MissionHasFinished(bool isVictory, WaveManager.EDifficulty difficulty)
+  {
+    if (!_missionIsATuto || !isVictory) return;
+
+    UserSettings.Instance.SetStoredValue(EEnvDict.UserProfile, "TutorialEnded", true);
+    UserSettings.Instance.Synchronize();
+    TutoPopupsManager.FinishTuto(_tutoName);
   }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,10 +10,14 @@ using Xunit;
 public class DamageTests : IDisposable
 {
   private InGameSceneBuilder _scene;
+  private string _savedDataPath;
   private List<string> _output = new List<string>();
 
   public DamageTests()
   {
+    // Settings of this test's own, away from any other run's.
+    _savedDataPath = Application.persistentDataPath;
+    Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "damage-tests-" + Guid.NewGuid().ToString("N"));
     _scene = new InGameSceneBuilder();
     _scene.Output = _output.Add;
     _scene.Build();
@@ -21,6 +26,9 @@ public class DamageTests : IDisposable
   public void Dispose()
   {
     Host.Reset();
+    string dataPath = Application.persistentDataPath;
+    Application.persistentDataPath = _savedDataPath;
+    Directory.Delete(dataPath, true);
   }
 
   private static DamageProperties Damage(int amount, PowerCard.EEffectType effect)

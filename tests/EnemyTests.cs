@@ -236,20 +236,23 @@ public class EnemyTests : IDisposable
   }
 
   [Fact]
-  public void TurnsStopWhileThePlayIsPausedAndTheIconsShowTheSlowDown()
+  public void WhileThePlayIsPausedAFallingEnemyStaysInTheAirTurnsStopAndTheIconsShowTheSlowDown()
   {
     Character ch = Send(Character.ECharacterType.E_BASIC_FIGHTER, 0);
-    Host.Run(1f);
+    Host.Run(0.3f);
+    Vector3 inTheAir = ch.transform.position;
     GameObject desertIcon = (GameObject)Host.Get(ch.GetComponent<CharacterIconsFeedback>(), "_desertIcone");
     int turns = _turns;
 
     _scene.Flow.Pause();
     Host.Run(3f);
+    Assert.Equal(inTheAir, ch.transform.position);
     Assert.Equal(turns, _turns);
     Assert.True(desertIcon.activeSelf);
 
     _scene.Flow.Resume();
     Host.Run(1.1f);
+    Assert.Equal(typeof(CharacterControllerWaitNextTurn), ch.controller.GetCurrentControllerType());
     Assert.Equal(turns + 1, _turns);
     Assert.False(desertIcon.activeSelf);
   }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,9 +11,13 @@ using Xunit;
 public class HudTests : IDisposable
 {
   private InGameSceneBuilder _scene;
+  private string _savedDataPath;
 
   public HudTests()
   {
+    // Settings of this test's own, away from any other run's.
+    _savedDataPath = Application.persistentDataPath;
+    Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "damage-tests-" + Guid.NewGuid().ToString("N"));
     _scene = new InGameSceneBuilder();
     _scene.Output = null;
     _scene.Build();
@@ -21,6 +26,9 @@ public class HudTests : IDisposable
   public void Dispose()
   {
     Host.Reset();
+    string dataPath = Application.persistentDataPath;
+    Application.persistentDataPath = _savedDataPath;
+    Directory.Delete(dataPath, true);
   }
 
   private static void Click(UIButton button)
@@ -115,6 +123,48 @@ public class HudTests : IDisposable
     Assert.Empty(NotificationsManager.OpenPopups);
     Assert.False(_scene.Hud.pausePanel.gameObject.activeSelf);
     Assert.Equal(CavemenInGameFlow.E_INGAME_STATE.MENU, CavemenSingleton.InGameFlow.State);
+  }
+
+  [Fact]
+  public void TheZoomButtonNarrowsTheViewAndTheBunkerButtonBringsTheCameraOverTheBunker()
+  {
+    Host.Run(0.1f);
+    float fieldOfView = _scene.Camera.fieldOfView;
+
+    Click(_scene.ZoomButton);
+    Assert.NotEqual(fieldOfView, _scene.Camera.fieldOfView);
+    Click(_scene.ZoomButton);
+    Assert.Equal(fieldOfView, _scene.Camera.fieldOfView);
+
+    Click(_scene.BunkerButton);
+    Host.Run(3f);
+    Ray ray = _scene.Camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
+    Vector3 center = ray.origin - ray.direction * (ray.origin.y / ray.direction.y);
+    Assert.Equal(_scene.Bunker.transform.position.x, center.x, 1);
+    Assert.Equal(_scene.Bunker.transform.position.z, center.z, 1);
+  }
+
+  [Fact]
+  public void InTheTutorialTheWeaponMenuWaitsForTheRifleUpgrade()
+  {
+    Host.Run(0.1f);
+    TutoManager.TutoDeactivated = false;
+    TutoManager.HasUpgradedRifle = false;
+
+    Click(_scene.WeaponMenuButton);
+    Assert.False(_scene.Hud.weaponPanel.gameObject.activeSelf);
+
+    TutoManager.HasUpgradedRifle = true;
+    try
+    {
+      Click(_scene.WeaponMenuButton);
+    }
+    finally
+    {
+      TutoManager.HasUpgradedRifle = false;
+    }
+    Assert.True(_scene.Hud.weaponPanel.gameObject.activeSelf);
+    Assert.True(InGameScene.Paused);
   }
 
   [Fact]
