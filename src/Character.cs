@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using Assets.CavemanWars.Scripts.TowerDefence.Player.Grid;
 
 public class Character : Hittable
 {
@@ -249,6 +250,7 @@ public class Character : Hittable
 	void OnEnable()
 	{
 		WaveManager.MissionHasFinishedEvent += PartyOnPlayersDefeat;
+		CharacterIconsFeedback.OnCharacterChangeTerrain += OnCharacterChangeTerrain;
 		
 		foreach (IMission mission in CavemenSingleton.MissionManager.CurrentMissions)
 		{
@@ -295,6 +297,7 @@ public class Character : Hittable
 	void OnDisable()
 	{
 		WaveManager.MissionHasFinishedEvent -= PartyOnPlayersDefeat;
+		CharacterIconsFeedback.OnCharacterChangeTerrain -= OnCharacterChangeTerrain;
 		
 		// The mission manager can already be gone at teardown, so it is checked before
 		// unsubscribing.
@@ -500,6 +503,15 @@ public class Character : Hittable
 	}
 	
 	public static event Action<Character> OnDieAction;
+	
+	/// <summary>
+	/// Entering a forest cell gives the cover that the next hit uses up.
+	/// </summary>
+	void OnCharacterChangeTerrain(TerrainType terrainType, Character ch)
+	{
+		if (ch == this)
+			InForest = (terrainType == TerrainType.eForest);
+	}
 	
 	void OnBeatMissionProgress (BeatMission mission, int progress)
 	{
