@@ -20,7 +20,7 @@ public partial class InGameSceneBuilder
   public GameObject NormalFlagObject, RussianFlagObject;
   public HUDInGameBFFControl Hud;
   public UIButton PauseButton, BunkerButton, ZoomButton, AirSupportHudButton, WeaponMenuButton;
-  public UIButton ResumeButton, ExitButton, MenuButton;
+  public UIButton ResumeButton, ExitButton, MenuButton, TryAgainButton;
   public GameObject RescueTeamButton;
 
   partial void BuildHutAndBunker()
@@ -274,9 +274,11 @@ public partial class InGameSceneBuilder
 
     GameObject pause = DamageChild(hudObject, "PausePanel");
     Hud.pausePanel = pause.AddComponent<UIPanel>();
+    pause.AddComponent<PauseCavemenScreen>();
     ResumeButton = DamageButton(pause, "ResumeButton", Scene.gameObject, "ResumeButtonClick");
     ExitButton = DamageButton(pause, "ExitButton", hudObject, "ConfirmExit");
-    MenuButton = DamageButton(pause, "MenuButton", hudObject, "ExitToMenu");
+    MenuButton = DamageButton(pause, "MenuButton", pause, "BackToMenuButtonClick");
+    TryAgainButton = DamageButton(pause, "TryAgainButton", pause, "TryAgainButtonClick");
     pause.SetActive(false);
 
     Hud.weaponPanel = DamageHiddenPanel(hudObject, "WeaponPanel");

@@ -80,6 +80,8 @@ public partial class InGameSceneBuilder
   partial void HookPowerOutput();
   partial void HookLootAndMissionOutput();
 
+  public const string LevelName = "InGame";
+
   public void Build()
   {
     UnityEngine.Random.seed = Seed;
@@ -89,7 +91,9 @@ public partial class InGameSceneBuilder
     // manager, so their share of the static readiness count is still raised: this scene counts
     // from zero.
     typeof(WaveManager).GetField("_nbShootZoneAndSpawnPointAwakenButNotStarted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
-    Host.LoadScene(BuildScene);
+    // Loaded as a level, so that trying the mission again loads it anew.
+    Application.RegisterLevel(LevelName, BuildScene);
+    Application.LoadLevel(LevelName);
     HookFlowOutput();
     HookEnemyOutput();
     HookDamageOutput();

@@ -88,6 +88,23 @@ public class HudTests : IDisposable
   }
 
   [Fact]
+  public void ThePausePanelsTryAgainIsLoggedAndLoadsTheMissionAnew()
+  {
+    Host.Run(0.1f);
+    Hut firstHut = CavemenSingleton.Hut;
+    int tries = Analytics.instance.LoggedEvents.FindAll(delegate(KeyValuePair<string, Dictionary<string, string>> e) { return e.Key == "gameplayQuitGame"; }).Count;
+
+    Click(_scene.PauseButton);
+    Click(_scene.TryAgainButton);
+    Host.Frame();
+
+    Assert.Equal(tries + 1, Analytics.instance.LoggedEvents.FindAll(delegate(KeyValuePair<string, Dictionary<string, string>> e) { return e.Key == "gameplayQuitGame"; }).Count);
+    Assert.Equal(InGameSceneBuilder.LevelName, Application.loadedLevelName);
+    Assert.True(CavemenSingleton.Hut != null && CavemenSingleton.Hut != firstHut);
+    Assert.False(InGameScene.Paused);
+  }
+
+  [Fact]
   public void PauseIsRefusedWhileTheRescueTeamButtonShows()
   {
     Host.Run(0.1f);
