@@ -219,7 +219,7 @@ public class MissionFlowTests : IDisposable
     Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "missionflow-" + Guid.NewGuid().ToString("N"));
     try
     {
-      string key = "NumberOfEarnedWarGoodyIn" + LoadingSceneManager.CurrentLevelName;
+      string key = "NumberOfEarnedWarGoodyIn" + InGameSceneBuilder.LevelName;
       Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.General, key, StaticGameData.maxNumberOfWarGoodyPerLevel - 1);
       _scene.Build();
       Host.Frame();
