@@ -13,10 +13,8 @@ public partial class InGameSceneBuilder
   public Hut Hut;
   public Bunker Bunker;
   public InGameScene Scene;
-  public ArmorRatioTable ArmorRatios;
   public EnemiesGlobalSettings EnemiesSettings;
   public AirSupportManager AirSupport;
-  public VictoryFlag Flag;
   public GameObject NormalFlagObject, RussianFlagObject;
   public HUDInGameBFFControl Hud;
   public UIButton PauseButton, BunkerButton, ZoomButton, AirSupportHudButton, WeaponMenuButton;
@@ -28,8 +26,8 @@ public partial class InGameSceneBuilder
     GameObject sceneObject = new GameObject("InGameScene");
     Scene = sceneObject.AddComponent<InGameScene>();
 
-    ArmorRatios = sceneObject.AddComponent<ArmorRatioTable>();
-    Host.Set(ArmorRatios, "_ratios", new List<ArmorRatioTable.ArmorRatio>()
+    ArmorRatioTable armorRatios = sceneObject.AddComponent<ArmorRatioTable>();
+    Host.Set(armorRatios, "_ratios", new List<ArmorRatioTable.ArmorRatio>()
     {
       DamageArmorRatio(HittableArmorType.E_FIGHTER, PowerCard.EEffectType.PIERCING, 2f),
       DamageArmorRatio(HittableArmorType.E_FIGHTER, PowerCard.EEffectType.ICE, 0.5f),
@@ -196,11 +194,11 @@ public partial class InGameSceneBuilder
   {
     GameObject flagObject = new GameObject("VictoryFlag");
     flagObject.transform.position = HutPosition + new Vector3(-2f, 0f, 0f);
-    Flag = flagObject.AddComponent<VictoryFlag>();
+    VictoryFlag flag = flagObject.AddComponent<VictoryFlag>();
     NormalFlagObject = DamageFlag(flagObject, "NormalFlag");
     RussianFlagObject = DamageFlag(flagObject, "RussianFlag");
-    Host.Set(Flag, "_normalFlag", NormalFlagObject);
-    Host.Set(Flag, "_russianFlag", RussianFlagObject);
+    Host.Set(flag, "_normalFlag", NormalFlagObject);
+    Host.Set(flag, "_russianFlag", RussianFlagObject);
   }
 
   private GameObject DamageFlag(GameObject parent, string name)
@@ -333,7 +331,8 @@ public partial class InGameSceneBuilder
   }
 
   /// <summary>
-  /// Prints each hit on the hut and on the enemies (damage and hit points left) and the hut's fall.
+  /// Prints each hit on the hut and on the enemies (damage and hit points left), the hut's fall and
+  /// the victory flag.
   /// </summary>
   partial void HookDamageOutput()
   {
@@ -370,6 +369,25 @@ public partial class InGameSceneBuilder
       lastHitPoints[character] = character.hitPointProperties.hitPoint;
     };
     CharacterControllerSpawn.UnitHasSpawn += onSpawn;
+
+    // The flag's own handler has run by then (it subscribed first).
+    WaveManager.MissionHasFinished onFinished = null;
+    onFinished = delegate (bool victory, WaveManager.EDifficulty difficulty)
+    {
+      if (!hut)
+      {
+        WaveManager.MissionHasFinishedEvent -= onFinished;
+        return;
+      }
+      foreach (GameObject flag in new GameObject[] { NormalFlagObject, RussianFlagObject })
+      {
+        if (flag.activeSelf)
+        {
+          Log("victory flag raised: " + flag.name);
+        }
+      }
+    };
+    WaveManager.MissionHasFinishedEvent += onFinished;
   }
 
   private void DamageLogHitPoints(Dictionary<Hittable, int> lastHitPoints, Hittable hittable, string who)

@@ -35,11 +35,7 @@ public partial class InGameSceneBuilder
   public TurnManager Turns;
   public FXManager Effects;
   public AnimatedTextManager Texts;
-  public SoundManager Sounds;
   public LevelManager Level;
-  public HexagonalGraph Graph;
-  public CameraController CameraControl;
-  public TouchInputController TouchInput;
 
   // Ids given to the enemies in the output, in order of first spawn.
   private Dictionary<Character, int> _enemyIds = new Dictionary<Character, int>();
@@ -86,8 +82,8 @@ public partial class InGameSceneBuilder
     cameraObject.transform.position = new Vector3(0f, 20f, -10f);
     cameraObject.transform.rotation = Quaternion.Euler(55f, 0f, 0f);
     Camera = cameraObject.AddComponent<Camera>();
-    CameraControl = cameraObject.AddComponent<CameraController>();
-    TouchInput = cameraObject.AddComponent<TouchInputController>();
+    cameraObject.AddComponent<CameraController>();
+    cameraObject.AddComponent<TouchInputController>();
   }
 
   private void BuildGround(string name, string tag, float zMin, float zMax)
@@ -111,17 +107,17 @@ public partial class InGameSceneBuilder
     textPrefab.AddComponent<UILabel>();
     Host.Set(Texts, "_textPrefab", textPrefab);
 
-    Sounds = ManagersObject.AddComponent<SoundManager>();
-    Host.Set(Sounds, "_shootSoundPrefab", FxPrefab("ShootSound", 0.3f));
-    Host.Set(Sounds, "_shootExplosionSoundPrefab", FxPrefab("ShootExplosionSound", 0.5f));
+    SoundManager sounds = ManagersObject.AddComponent<SoundManager>();
+    Host.Set(sounds, "_shootSoundPrefab", FxPrefab("ShootSound", 0.3f));
+    Host.Set(sounds, "_shootExplosionSoundPrefab", FxPrefab("ShootExplosionSound", 0.5f));
 
     Level = ManagersObject.AddComponent<LevelManager>();
 
-    Graph = ManagersObject.AddComponent<HexagonalGraph>();
-    Host.Set(Graph, "_pathStartPointPrefab", Host.Prefab("PathStartPoint"));
-    Host.Set(Graph, "_pathBigPointPrefab", Host.Prefab("PathBigPoint"));
-    Host.Set(Graph, "_pathSmallPointPrefab", Host.Prefab("PathSmallPoint"));
-    Host.Set(Graph, "_pathEndPointPrefab", Host.Prefab("PathEndPoint"));
+    HexagonalGraph graph = ManagersObject.AddComponent<HexagonalGraph>();
+    Host.Set(graph, "_pathStartPointPrefab", Host.Prefab("PathStartPoint"));
+    Host.Set(graph, "_pathBigPointPrefab", Host.Prefab("PathBigPoint"));
+    Host.Set(graph, "_pathSmallPointPrefab", Host.Prefab("PathSmallPoint"));
+    Host.Set(graph, "_pathEndPointPrefab", Host.Prefab("PathEndPoint"));
   }
 
   private GameObject FxPrefab(string name, float duration)

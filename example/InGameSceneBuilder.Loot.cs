@@ -9,36 +9,29 @@ using System.Collections.Generic;
 /// </summary>
 public partial class InGameSceneBuilder
 {
-  public GameObject LootObject;
   public LootTableSet LootTables;
   public LootDropManager LootDrops;
-  public EventManagerCaveman Events;
   public MissionManager SideMissions;
   public ScoreManager Score;
-  public StatsManager Stats;
-  public StoneCoinsTokenManager StoneCoins;
 
-  // What HookLootAndMissionOutput has seen.
-  public int LootDropped;
-  public int LootPickedUp;
-  public int SideMissionsSucceeded;
+  // The lootables picked up, told apart from those left on the floor when they go.
   private HashSet<ILootableItemController> _lootPickedUp = new HashSet<ILootableItemController>();
 
   partial void BuildLootAndMissions()
   {
-    LootObject = new GameObject("Loot");
-    Events = LootObject.AddComponent<EventManagerCaveman>();
-    StoneCoins = LootObject.AddComponent<StoneCoinsTokenManager>();
-    Score = LootObject.AddComponent<ScoreManager>();
-    Stats = LootObject.AddComponent<StatsManager>();
+    GameObject loot = new GameObject("Loot");
+    loot.AddComponent<EventManagerCaveman>();
+    loot.AddComponent<StoneCoinsTokenManager>();
+    Score = loot.AddComponent<ScoreManager>();
+    loot.AddComponent<StatsManager>();
 
-    SideMissions = LootObject.AddComponent<MissionManager>();
+    SideMissions = loot.AddComponent<MissionManager>();
     Host.Set(SideMissions, "_missionDefinitions", NewSideMissions());
 
-    LootTables = LootObject.AddComponent<LootTableSet>();
+    LootTables = loot.AddComponent<LootTableSet>();
     Host.Set(LootTables, "_lootTableList", new List<LootTable>() { NewLootTable(60f), NewLootTable(40f), NewLootTable(20f) });
 
-    LootDrops = LootObject.AddComponent<LootDropManager>();
+    LootDrops = loot.AddComponent<LootDropManager>();
     Host.Set(LootDrops, "_foodTokenPrefab", NewLootablePrefab<LootableFoodTokenController>("FoodToken", "_soundTokenDrop"));
     Host.Set(LootDrops, "_stoneCoinsTokenPrefab", NewLootablePrefab<LootableStoneCoinsTokenController>("StoneCoinsToken", "_soundStoneCoinsDrop"));
     Host.Set(LootDrops, "_longerPowerTokenPrefab", NewLootablePrefab<LootableLongerPowerTokenController>("LongerPowerToken", "_soundTokenDrop"));
@@ -180,7 +173,6 @@ public partial class InGameSceneBuilder
 
   private void LootHasDropped(LootItem item, ILootableItemController lootable)
   {
-    LootDropped++;
     Log("loot dropped: " + item.GetType().Name + " at " + lootable.GetComponent<Transform>().position);
   }
 
@@ -214,7 +206,6 @@ public partial class InGameSceneBuilder
   {
     if (SceneIsLive && lootable != null)
     {
-      LootPickedUp++;
       _lootPickedUp.Add(lootable);
       Log("loot picked up: " + what);
     }
@@ -235,7 +226,6 @@ public partial class InGameSceneBuilder
 
   private void SideMissionSucceeded(IMission mission)
   {
-    SideMissionsSucceeded++;
     Log("side mission succeeded: " + mission.Name);
   }
 

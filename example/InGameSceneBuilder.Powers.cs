@@ -10,15 +10,12 @@ using System.Collections.Generic;
 /// </summary>
 public partial class InGameSceneBuilder
 {
-  public GameObject PowersObject;
   public PowerManager Powers;
   public ProjectilesRain Rain;
   public DeckManager Deck;
-  public InGameInputController InputController;
   public DoubleSlideDownGesture SlideGesture;
   public global::AutomaticDefence Defence;
   public LongerPowerTokenManager LongerPowerTokens;
-  public PlayerCardAutoSelection CardValuation;
 
   // Cooldown of a local shot per projectile type, and how long a card lasts per rarity (elite: for
   // good), in seconds.
@@ -34,8 +31,8 @@ public partial class InGameSceneBuilder
 
   partial void BuildPowers()
   {
-    PowersObject = new GameObject("Powers");
-    Powers = PowersObject.AddComponent<PowerManager>();
+    GameObject powersObject = new GameObject("Powers");
+    Powers = powersObject.AddComponent<PowerManager>();
     SetPowerManagerFields();
 
     GameObject rainObject = new GameObject("ProjectilesRain");
@@ -59,11 +56,11 @@ public partial class InGameSceneBuilder
     cards.Add(NewPowerCard(PowerCard.EEffectType.ICE, PowerCard.EProjectileType.STONE, PowerCard.ERarity.RARE, 4, 60, 1.5f));
     cards.Add(NewPowerCard(PowerCard.EEffectType.PIERCING, PowerCard.EProjectileType.CLUB, PowerCard.ERarity.ELITE, 2, 30, 1.0f));
     Host.Set(Deck, "_powerCards", cards);
-    CardValuation = deckObject.AddComponent<PlayerCardAutoSelection>();
+    deckObject.AddComponent<PlayerCardAutoSelection>();
     LongerPowerTokens = deckObject.AddComponent<LongerPowerTokenManager>();
 
     GameObject inputObject = new GameObject("InGameInput");
-    InputController = inputObject.AddComponent<InGameInputController>();
+    inputObject.AddComponent<InGameInputController>();
     SlideGesture = inputObject.AddComponent<DoubleSlideDownGesture>();
     Host.Set(SlideGesture, "LinkedPowerType", PowerController.EPowerType.E_GLOBAL);
 

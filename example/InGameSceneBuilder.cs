@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Builds the in-game scene in code, as loading the scene file would, and prints what happens in it.
 /// One partial class over several files, each filled by the helper owning that area:
-/// - this file (mission flow): options, Build(), Output/Log, ManagersObject, FlowObject, SpawnPoints,
+/// - this file (mission flow): options, Build(), Output/Log, ManagersObject, SpawnPoints,
 ///   Waves (WaveManager + CharacterPoolManager), the mission descriptions, DifficultyManager,
 ///   CavemenInGameFlow/MenuFlow, TutoManager, ContinueDeck, RescueTeam, HookFlowOutput;
 /// - BuildGridAndPaths (enemies' file): Grid, Paths, Zones (the DestinationZone/ShootZone on each
@@ -27,7 +27,6 @@ public partial class InGameSceneBuilder
 
   // Shared objects (see the summary for who fills which)
   public GameObject ManagersObject;
-  public GameObject FlowObject;
   public GameObject HutObject, BunkerObject;
   public HexagonalGrid Grid;
   public List<HexagonalPath> Paths = new List<HexagonalPath>();
@@ -38,12 +37,7 @@ public partial class InGameSceneBuilder
   public List<SpawnPoint> SpawnPoints = new List<SpawnPoint>();
   public CavemenInGameFlow Flow;
   public MenuFlow Menu;
-  public CharacterPoolManager PoolManager;
-  public DifficultyManager Difficulties;
   public TutoManager Tuto;
-  public MissionVariables MissionVars;
-  public ContinueDeck Continues;
-  public RescueTeam Rescue;
 
   // Mission tuning: seconds of the rescue countdown, of the TIME victory, enemies per pool.
   public float RescueCountdown = 10f;
@@ -119,10 +113,10 @@ public partial class InGameSceneBuilder
 
   private void BuildFlow()
   {
-    FlowObject = new GameObject("InGameFlow");
-    Flow = FlowObject.AddComponent<CavemenInGameFlow>();
+    GameObject flowObject = new GameObject("InGameFlow");
+    Flow = flowObject.AddComponent<CavemenInGameFlow>();
     Host.Set(Flow, "_startState", CavemenInGameFlow.E_INGAME_STATE.INGAME);
-    Menu = FlowObject.AddComponent<MenuFlow>();
+    Menu = flowObject.AddComponent<MenuFlow>();
   }
 
   /// <summary>
@@ -154,7 +148,7 @@ public partial class InGameSceneBuilder
   private void BuildWaves()
   {
     GameObject go = new GameObject("WaveManager");
-    PoolManager = go.AddComponent<CharacterPoolManager>();
+    CharacterPoolManager poolManager = go.AddComponent<CharacterPoolManager>();
     List<CharacterPoolManager.CharacterPool> pools = new List<CharacterPoolManager.CharacterPool>();
     foreach (KeyValuePair<Character.ECharacterType, GameObject> prefab in CharacterPrefabs)
     {
@@ -164,7 +158,7 @@ public partial class InGameSceneBuilder
       entry.pool.PoolSize = PoolSize;
       pools.Add(entry);
     }
-    Host.Set(PoolManager, "_pools", pools);
+    Host.Set(poolManager, "_pools", pools);
 
     Waves = go.AddComponent<WaveManager>();
     Waves.missions[(int)WaveManager.EMission.E_MISSION_EASY] = NewMission(WaveManager.EMission.E_MISSION_EASY, WaveManager.EVictoryCondition.E_VICTORY_CONDITION_TIME, EasyMissionSeconds,
@@ -183,7 +177,7 @@ public partial class InGameSceneBuilder
     slowKamikazes.overrideForMission = WaveManager.EMission.E_MISSION_EASY;
     slowKamikazes.eCharacterType = Character.ECharacterType.E_BASIC_KAMIKAZE;
     slowKamikazes.useSpeedOverride = true;
-    Host.Set(slowKamikazes.speedPropertiesOverride, "_speed", 14f);
+    Host.Set(slowKamikazes.speedPropertiesOverride, "_speed", 3f);
     Host.Set(Waves, "CharacterOverridedAttributes", new List<WaveManager.OverridableCharacterAttributes>() { slowKamikazes });
 
     GameplayTimer rescueTimer = new GameplayTimer();
@@ -233,11 +227,10 @@ public partial class InGameSceneBuilder
   private void BuildMissionManagers()
   {
     GameObject go = new GameObject("MissionManagers");
-    Difficulties = go.AddComponent<DifficultyManager>();
-    Host.Set(Difficulties, "_startDifficulty", Mission == WaveManager.EMission.E_MISSION_TUTO ? 0 : Difficulty);
+    DifficultyManager difficulties = go.AddComponent<DifficultyManager>();
+    Host.Set(difficulties, "_startDifficulty", Mission == WaveManager.EMission.E_MISSION_TUTO ? 0 : Difficulty);
 
-    MissionVars = go.AddComponent<MissionVariables>();
-    MissionVars.nextMission = Mission;
+    go.AddComponent<MissionVariables>().nextMission = Mission;
 
     Tuto = go.AddComponent<TutoManager>();
     bool tuto = Mission == WaveManager.EMission.E_MISSION_TUTO;
@@ -245,20 +238,19 @@ public partial class InGameSceneBuilder
     Host.Set(Tuto, "_missionIsScripted", tuto);
     Host.Set(Tuto, "_missionIsNotLoosable", tuto);
 
-    Continues = go.AddComponent<ContinueDeck>();
+    ContinueDeck continues = go.AddComponent<ContinueDeck>();
     PowerCard fire = new PowerCard();
     PowerCard ice = new PowerCard();
     Host.Set(ice, "_effectType", PowerCard.EEffectType.ICE);
     Host.Set(ice, "_projectileType", PowerCard.EProjectileType.STONE);
     Host.Set(ice, "_rarity", PowerCard.ERarity.RARE);
-    Host.Set(Continues, "_continueCards", new List<PowerCard>() { fire, ice });
+    Host.Set(continues, "_continueCards", new List<PowerCard>() { fire, ice });
 
     GameObject rescueObject = new GameObject("RescueTeam");
     rescueObject.transform.position = HutPosition + new Vector3(0f, 0f, -3f);
     SimpleFx rescueFx = rescueObject.AddComponent<SimpleFx>();
     Host.Set(rescueFx, "_duration", RescueCountdown);
-    Rescue = rescueObject.AddComponent<RescueTeam>();
-    Host.Set(Rescue, "_fx", rescueFx);
+    Host.Set(rescueObject.AddComponent<RescueTeam>(), "_fx", rescueFx);
   }
 
   /// <summary>

@@ -73,6 +73,8 @@ public class MenuMode
 
     float value = 0f;
     bool hasNumber = parts.Length == 3 && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+    // A line stands for a mouse click: the button is held while the message is sent.
+    Input.SetMouse(Vector3.zero, true);
     UISlider slider = target.GetComponent<UISlider>();
     if (slider != null && hasNumber)
     {
@@ -90,6 +92,7 @@ public class MenuMode
     {
       target.SendMessage(parts[1]);
     }
+    Input.SetMouse(Vector3.zero, false);
   }
 
   private static void Print(MenuSceneBuilder menu, TextWriter output)

@@ -208,6 +208,9 @@ public class MenuSceneBuilder
     Label(CreditsPanel.gameObject, "Text", "CreditsMenu_Text");
     SwitchButton(CreditsPanel.gameObject, "BackButton", CreditsPanel, OptionsPanel, ETransitionType.RIGHT_TO_LEFT);
     Label(HelpPanel.gameObject, "Text", "HelpMenu_Text");
+    TutoPopupButton tutoButton = Child(HelpPanel.gameObject, "TutoButton").AddComponent<TutoPopupButton>();
+    Host.Set(tutoButton, "_keyLocTitle", "HelpTuto_Title");
+    Host.Set(tutoButton, "_keyLocDesc", "HelpTuto_Desc");
     SwitchButton(HelpPanel.gameObject, "BackButton", HelpPanel, OptionsPanel, ETransitionType.LEFT_TO_RIGHT);
   }
 
@@ -270,10 +273,6 @@ public class MenuSceneBuilder
     Host.Set(promoItem, "_description", Label(item, "Description", string.Empty));
     Host.Set(promoItem, "_indexLabel", Label(item, "Index", string.Empty));
     Host.Set(promoItem, "_ownedLabel", Label(item, "Owned", string.Empty));
-    GameObject unavailable = Child(item, "Unavailable");
-    Label(unavailable, "UnavailableText", "Offer_Unavailable");
-    unavailable.SetActive(false);
-    Host.Set(promoItem, "_unavailable", unavailable);
     GameObject sprite = Host.Prefab("OfferSprite");
     sprite.AddComponent<UISprite>();
     Host.Set(promoItem, "_spritePrefab", sprite.GetComponent<UISprite>());

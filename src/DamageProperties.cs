@@ -51,9 +51,8 @@ public class DamageProperties
   /// <summary>
   /// Draws the damage of a new hit, both bounds included.
   /// </summary>
-  public int DrawDamage()
+  public void DrawDamage()
   {
     _damage = UnityEngine.Random.Range(_damageMin, _damageMax + 1);
-    return _damage;
   }
 }

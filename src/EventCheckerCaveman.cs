@@ -10,11 +10,6 @@ public abstract class EventCheckerCaveman : IEventAnalyzerCaveman
 
   public bool Activated { get; private set; }
 
-  public EventCheckerCaveman()
-  {
-    Activated = false;
-  }
-
   public virtual void Init()
   {
     if (!Activated)

@@ -3,7 +3,4 @@
 /// </summary>
 public class EventData
 {
-  public EventData()
-  {
-  }
 }

@@ -75,7 +75,6 @@ public class HUDInGameBFFControl : MonoBehaviour
         _bannerTop = bannerTop;
         _weaponPanel = weaponPanel;
         _airSupportMenuPanel = airSupportPanel;
-        _resultScreenPanel = resultScreenPanel;
         _relativeHUDSize = RefSpriteForHUDWidth.cachedTransform.localScale.x / ScreenRect.width;
         Valbezo.Game.UserSettings.Instance.GetStoredValue(Valbezo.Game.EEnvDict.Runtime, "ScreenControl", out _screenControl);
     }

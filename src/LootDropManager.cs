@@ -80,14 +80,11 @@ public class LootDropManager : MonoBehaviour
     }
 
     ILootableItemController lootable = GetLootable(item);
-    if (lootable == null)
-    {
-      return;
-    }
-
     Vector3 start = character.transform.position;
     float angle = Random.Range(0f, 2f * Mathf.PI);
     Vector3 end = start + new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle)) * _dropDistance;
+    // On the ground (y = 0, where the drop's arc ends), even when the enemy died in a jump.
+    end.y = 0f;
     lootable.transform.position = start;
     lootable.StartDropping(start, end, _dropDuration, _gravity);
 

@@ -708,7 +708,7 @@ public class PowerController : LootItemController
 
     private void DamageHittable(GameObject sender, Hittable hitComponent, EPowerType type)
     {
-        // Pooled enemies that are inactive are ignored.
+        // Pooled enemies that are inactive are ignored, and so are dead ones, whose kill is already reported.
         if (!hitComponent.gameObject.activeInHierarchy || !hitComponent.IsAlive)
             return;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// One offer of the menus: its title, subtitle and description (localised keys, with a font size
-/// when one is given), its place among the offers, its extra pictures and whether it can be had.
+/// when one is given), its place among the offers, its extra pictures and how many the player owns.
 /// </summary>
 public class PromoItem : MonoBehaviour
 {
@@ -73,8 +73,6 @@ public class PromoItem : MonoBehaviour
   [SerializeField]
   private UILabel _ownedLabel;
   [SerializeField]
-  private GameObject _unavailable;
-  [SerializeField]
   private UISprite _spritePrefab;
 
   private List<GameObject> _additionalSprites = new List<GameObject>();
@@ -89,7 +87,7 @@ public class PromoItem : MonoBehaviour
     SetLabel(_title, info.title);
     SetLabel(_subtitle, info.subtitle);
     SetLabel(_description, info.description);
-    if (_indexLabel != null) _indexLabel.text = index + "/" + count;
+    _indexLabel.text = index + "/" + count;
 
     foreach (GameObject sprite in _additionalSprites)
     {
@@ -106,20 +104,15 @@ public class PromoItem : MonoBehaviour
   }
 
   /// <summary>
-  /// Shows how many the player owns and whether the offer can be had now.
+  /// Shows how many the player owns.
   /// </summary>
-  public void ShowAvailability(int ownedCount, bool available)
+  public void ShowAvailability(int ownedCount)
   {
-    if (_ownedLabel != null) _ownedLabel.text = "x" + ownedCount;
-    if (_unavailable != null) _unavailable.SetActive(!available);
+    _ownedLabel.text = "x" + ownedCount;
   }
 
   private static void SetLabel(UILabel label, LabelInfo info)
   {
-    if (label == null || info == null)
-    {
-      return;
-    }
     label.GetComponent<UILabelValbezo>().KeyLoc = info.keyLoc;
     // NGUI 2 sizes a label's font by its scale.
     if (info.fontSize >= 0f)

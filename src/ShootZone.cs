@@ -32,7 +32,6 @@ public class ShootZone : DestinationZone
   {
     base.Awake();
     DestinationPathArray spots = GetComponent<DestinationPathArray>();
-    _spotOwners = new List<Character>();
     if (spots != null)
     {
       for (int i = 0; i < spots.points.Count; i++)

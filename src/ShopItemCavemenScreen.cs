@@ -48,7 +48,7 @@ public abstract class ShopItemCavemenScreen : MonoBehaviour
   }
 
   /// <summary>
-  /// Shows how many of the entry's item the player owns and whether the entry can be had now.
+  /// Shows how many of the entry's item the player owns.
   /// </summary>
   protected void DisplayAvailability(PromoItem promoItem, ShopEntry shopEntry)
   {
@@ -57,7 +57,7 @@ public abstract class ShopItemCavemenScreen : MonoBehaviour
     {
       owned = Shop.Instance.GetGameItem(shopEntry.Name).OwnedCount;
     }
-    promoItem.ShowAvailability(owned, !ShouldBeRemoved(shopEntry));
+    promoItem.ShowAvailability(owned);
   }
 
   private void onSwitchMiddle()

@@ -26,12 +26,8 @@ public class UIPanelWithinSlidingPanelClippingController : MonoBehaviour
   private void LateUpdate()
   {
     UIPanel panel = GetComponent<UIPanel>();
-    if (_slidingPanel == null || panel == null)
-    {
-      return;
-    }
     // The view is centred on the sliding panel's parent, which stays put while the panel scrolls.
-    Transform view = _slidingPanel.transform.parent != null ? _slidingPanel.transform.parent : _slidingPanel.transform;
+    Transform view = _slidingPanel.transform.parent;
     float offset = view.worldToLocalMatrix.MultiplyPoint(transform.position).x;
     panel.enabled = Mathf.Abs(offset) < _viewWidth * 0.5f;
   }

@@ -9,7 +9,6 @@ public static class ValbezoLocManager
   public enum AvailableLanguages
   {
     E_LANG_ENGLISH,
-    E_LANG_FRENCH,
     E_LANG_RUSSIAN
   }
 

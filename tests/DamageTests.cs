@@ -70,11 +70,12 @@ public class DamageTests : IDisposable
     Transform hpBar = hut.GetComponent<GeometryLifeController>()._hpBarTransform;
     Assert.Equal(left / 100f, hpBar.localScale.x, 3);
 
-    // The feedback comes 0.2 s after the last hit: the hut turns red, then white again.
+    // The feedback comes 0.2 s after the last hit: the hut turns red with a word over it, then white again.
     MeshRenderer renderer = hut.GetComponent<MeshRenderer>();
     Assert.NotEqual(Color.red, renderer.material.color);
     Host.Run(0.25f);
     Assert.Equal(Color.red, renderer.material.color);
+    Assert.Contains((List<GameObject>)Host.Get(hut, "_onomatopoeiaList"), delegate (GameObject word) { return word.activeSelf; });
     Host.Run(0.2f);
     Assert.Equal(Color.white, renderer.material.color);
 
@@ -225,37 +226,28 @@ public class DamageTests : IDisposable
     GameObject healthy = (GameObject)Host.Get(bunker, "healthyBunker");
     GameObject damaged = (GameObject)Host.Get(bunker, "damagedBunker");
     GameObject critical = (GameObject)Host.Get(bunker, "criticalBunker");
+    // A maximum that is not 100, so the percentages have a fraction (199 of 400 off leaves 50.25%).
+    Host.Set(bunker.hitPointProperties, "_maxHp", 400);
+    bunker.hitPointProperties.ResetHitPoint();
 
-    bunker.Hit(Damage(49, PowerCard.EEffectType.FIRE));
+    bunker.Hit(Damage(199, PowerCard.EEffectType.FIRE));
     Assert.True(healthy.activeSelf);
     bunker.Hit(Damage(1, PowerCard.EEffectType.FIRE));
     Assert.True(damaged.activeSelf);
     Assert.False(healthy.activeSelf);
-    bunker.Hit(Damage(30, PowerCard.EEffectType.FIRE));
+    bunker.Hit(Damage(120, PowerCard.EEffectType.FIRE));
     Assert.True(critical.activeSelf);
     Assert.False(damaged.activeSelf);
 
     CratePattern pattern = ScriptableObject.CreateInstance<CratePattern>();
-    pattern.amount = 40;
+    pattern.amount = 160;
     GameObject crateObject = new GameObject("Crate");
     Crate crate = crateObject.AddComponent<Crate>();
     Host.Set(crate, "_pattern", pattern);
     crate.Open();
 
-    Assert.Equal(60, bunker.hitPointProperties.hitPoint);
+    Assert.Equal(240, bunker.hitPointProperties.hitPoint);
     Assert.True(healthy.activeSelf);
     Assert.False(critical.activeSelf);
-  }
-
-  [Fact]
-  public void TheBunkerIsHealthyJustAboveHalfOfALargeMaximum()
-  {
-    Bunker bunker = _scene.Bunker;
-    Host.Set(bunker.hitPointProperties, "_maxHp", 400);
-    bunker.hitPointProperties.ResetHitPoint();
-
-    bunker.Hit(Damage(199, PowerCard.EEffectType.FIRE));
-
-    Assert.True(((GameObject)Host.Get(bunker, "healthyBunker")).activeSelf);
   }
 }

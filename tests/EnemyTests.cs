@@ -160,6 +160,8 @@ public class EnemyTests : IDisposable
     Character ch = Send(Character.ECharacterType.E_BASIC_FIGHTER, 2);
     Host.RunUntil(delegate() { return ch.CurrentGridCell == path.oCellsPath[2]; }, 20f);
     int maxHitPoint = ch.hitPointProperties.maxHitPoint;
+    // Walking into the forest gave it the cover its next hit uses up.
+    Assert.True(ch.InForest);
 
     DamageProperties hit = new DamageProperties();
     hit.DamageMin = 2 * maxHitPoint;
@@ -219,20 +221,6 @@ public class EnemyTests : IDisposable
     Assert.Same(fx, _scene.Effects.GetInstanceByPrefab(prefab));
     Assert.True(fx.activeSelf);
     Assert.NotSame(fx, _scene.Effects.GetInstanceByPrefab(prefab));
-  }
-
-  [Fact]
-  public void TheCameraSlidesToLookAtTheHutThenCallsBack()
-  {
-    bool arrived = false;
-    _scene.CameraControl.GoToHut(delegate() { arrived = true; });
-    Host.Run(0.5f);
-    Assert.False(arrived);
-    Assert.True(Host.RunUntil(delegate() { return arrived; }, 1f));
-
-    Ray ray = _scene.Camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
-    Vector3 ground = ray.GetPoint(-ray.origin.y / ray.direction.y);
-    Assert.True((ground - _scene.Hut.transform.position).magnitude < 0.01f);
   }
 
   [Fact]

@@ -232,8 +232,12 @@ public class HudTests : IDisposable
   }
 
   [Fact]
-  public void InRussianTheOtherFlagNeedsTheBuildSetting()
+  public void InRussianWithTheBuildSettingTheOtherFlagIsRaised()
   {
+    Dictionary<string, string> shipped = (Dictionary<string, string>)Host.Get(BuildConfigVariables.Instance, "_variables");
+    Dictionary<string, string> variables = new Dictionary<string, string>(shipped);
+    variables["com.valbezo.russianmapavailable"] = "true";
+    Host.Set(BuildConfigVariables.Instance, "_variables", variables);
     Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.General, "Language", "E_LANG_RUSSIAN");
     try
     {
@@ -242,10 +246,11 @@ public class HudTests : IDisposable
     }
     finally
     {
+      Host.Set(BuildConfigVariables.Instance, "_variables", shipped);
       Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.General, "Language", "E_LANG_ENGLISH");
     }
 
-    Assert.True(_scene.NormalFlagObject.activeSelf);
-    Assert.False(_scene.RussianFlagObject.activeSelf);
+    Assert.True(_scene.RussianFlagObject.activeSelf);
+    Assert.False(_scene.NormalFlagObject.activeSelf);
   }
 }

@@ -219,6 +219,20 @@ public class MenuTests : IDisposable
   }
 
   [Fact]
+  public void ATutorialPopupShowsItsMouseTextOnAPcAndTellsItsManagerWhenRead()
+  {
+    Click("OptionsButton");
+    Click("HelpButton");
+    Input.SetMouse(Vector3.zero, true);
+    Click("TutoButton");
+    Input.SetMouse(Vector3.zero, false);
+    Assert.Equal("Click the ground where the power should fall.", GameObject.Find("TutoPopup").transform.Find("Desc").GetComponent<UILabel>().text);
+
+    Click("TutoOKButton");
+    Assert.True(GameObject.Find("TutoPopup") == null);
+  }
+
+  [Fact]
   public void AnAdIsQueuedOnEverySecondReturnToTheMenuOnlyOnceTheTutorialHasEnded()
   {
     CavemenInGameFlow flow = CavemenSingleton.InGameFlow;

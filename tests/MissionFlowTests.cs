@@ -146,6 +146,9 @@ public class MissionFlowTests : IDisposable
     Assert.Equal(2, _scene.Waves.NbContinueshasNeeded);
     Assert.True(_scene.Flow.InGame);
     Assert.True(Host.RunUntil(delegate() { return CavemenSingleton.Hut.IsAlive; }, 20f));
+    // The hut comes back once the camera has slid to look at it.
+    Ray ray = _scene.Camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
+    Assert.True((ray.GetPoint(-ray.origin.y / ray.direction.y) - CavemenSingleton.Hut.transform.position).magnitude < 0.01f);
     Assert.False(_scene.Waves.MissionIsFinished);
     Assert.Equal(CavemenSingleton.Hut.hitPointProperties.maxHitPoint, CavemenSingleton.Hut.hitPointProperties.hitPoint);
 

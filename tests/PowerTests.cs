@@ -12,10 +12,10 @@ public class PowerTests : IDisposable
   private InGameSceneBuilder _scene;
   private List<string> _output = new List<string>();
 
-  private void Build(bool automaticDefence)
+  private void Build()
   {
     _scene = new InGameSceneBuilder();
-    _scene.AutomaticDefence = automaticDefence;
+    _scene.AutomaticDefence = false;
     _scene.Output = _output.Add;
     _scene.Build();
     // The deck makes its cards' controllers in its Start, on the first frame.
@@ -47,6 +47,11 @@ public class PowerTests : IDisposable
     return new Vector2(screen.x, screen.y);
   }
 
+  private float HutDistance(Character enemy)
+  {
+    return (enemy.transform.position - _scene.Hut.transform.position).sqrMagnitude;
+  }
+
   private static Touch Finger(int id, float x, float y, TouchPhase phase)
   {
     return new Touch(id, new Vector2(x, y), phase);
@@ -73,7 +78,7 @@ public class PowerTests : IDisposable
   [Fact]
   public void ALocalShotAtTheTouchedEnemyKillsItAndReportsTheKill()
   {
-    Build(false);
+    Build();
     PowerController power = _scene.Deck.GetSelectedPower();
     Assert.True(Host.RunUntil(delegate() { return AliveEnemies().Count > 0 && power.IsCooldownOver(PowerController.EPowerType.E_LOCAL); }, 30f));
     Character enemy = AliveEnemies()[0];
@@ -85,16 +90,19 @@ public class PowerTests : IDisposable
     Assert.Same(enemy, InGameCursor.Instance.ClosestHittable);
 
     Assert.True(power.Start(PowerController.EPowerType.E_LOCAL, InGameCursor.Instance.ScreenSpacePosition));
+    // A second projectile, as the automatic defence fires, reaches the enemy dead: no second kill.
+    Assert.True(power.StartPowerEffect(enemy.transform, PowerController.EPowerType.E_LOCAL));
     Assert.True(Host.RunUntil(delegate() { return !enemy.IsAlive; }, 5f));
+    Host.Run(0.5f);
     Assert.Contains(_output, line => line.Contains("power launched: FIRE CLUB"));
-    Assert.Contains(_output, line => line.Contains("power hit: FIRE CLUB, damage 40"));
-    Assert.Contains(_output, line => line.Contains("power kill: " + enemy.characterType + " by FIRE CLUB (E_LOCAL)"));
+    Assert.Single(_output, line => line.Contains("power hit: FIRE CLUB, damage 40"));
+    Assert.Single(_output, line => line.Contains("power kill: " + enemy.characterType + " by FIRE CLUB (E_LOCAL)"));
   }
 
   [Fact]
   public void ALocalShotIsRefusedWhileItsCooldownRuns()
   {
-    Build(false);
+    Build();
     PowerController power = _scene.Deck.GetSelectedPower();
     Vector2 middle = new Vector2(_scene.Camera.pixelWidth / 2f, _scene.Camera.pixelHeight / 2f);
 
@@ -112,7 +120,7 @@ public class PowerTests : IDisposable
   [Fact]
   public void ADoubleSlideDownRainsOnTheEnemiesInItsAreaAndRestartsTheCooldownWhenTheRainEnds()
   {
-    Build(false);
+    Build();
     PowerController power = _scene.Deck.GetSelectedPower();
     // The rain falls on the cells within 6 of the cell in the middle of the screen.
     Host.Set(_scene.SlideGesture, "_radius", 6f);
@@ -154,7 +162,7 @@ public class PowerTests : IDisposable
   [InlineData(500f, 470f)]
   public void ADoubleSlideThatGoesUpOrIsTooShortIsRefused(float startY, float endY)
   {
-    Build(false);
+    Build();
     PowerController power = _scene.Deck.GetSelectedPower();
     Host.Run(1.05f);
 
@@ -167,8 +175,14 @@ public class PowerTests : IDisposable
   [Fact]
   public void AutomaticDefenceShootsTheLivingEnemyNearestTheHut()
   {
-    Build(true);
-    Assert.True(Host.RunUntil(delegate() { return AliveEnemies().Count >= 2; }, 60f));
+    // The defence starts once the enemies stand at different distances from the hut.
+    Build();
+    Assert.True(Host.RunUntil(delegate()
+    {
+      List<Character> alive = AliveEnemies();
+      return alive.Count >= 2 && HutDistance(alive[0]) != HutDistance(alive[alive.Count - 1]);
+    }, 60f));
+    _scene.Defence.enabled = true;
 
     Character expected = null;
     GameObject projectile = null;
@@ -182,7 +196,7 @@ public class PowerTests : IDisposable
       float nearest = float.PositiveInfinity;
       foreach (Character enemy in AliveEnemies())
       {
-        float distance = (enemy.transform.position - _scene.Hut.transform.position).sqrMagnitude;
+        float distance = HutDistance(enemy);
         if (distance < nearest)
         {
           nearest = distance;

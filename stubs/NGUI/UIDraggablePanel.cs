@@ -1,11 +1,9 @@
 // Stand-in for NGUI 2's UIDraggablePanel: a scrolled panel; bounds is the box around its widgets'
-// positions in its own space, ResetPosition scrolls it back to where it started.
+// positions in its own space.
 using UnityEngine;
 
 public class UIDraggablePanel : MonoBehaviour
 {
-  private Vector3 _startPosition;
-
   public Bounds bounds
   {
     get
@@ -26,15 +24,5 @@ public class UIDraggablePanel : MonoBehaviour
       }
       return new Bounds((min + max) * 0.5f, max - min);
     }
-  }
-
-  public void ResetPosition()
-  {
-    transform.localPosition = _startPosition;
-  }
-
-  private void Awake()
-  {
-    _startPosition = transform.localPosition;
   }
 }

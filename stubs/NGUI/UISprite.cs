@@ -1,6 +1,4 @@
 // Stand-in for NGUI 2's UISprite: a widget holding the name of its sprite (nothing is drawn).
-using UnityEngine;
-
 public class UISprite : UIWidget
 {
   public string spriteName;

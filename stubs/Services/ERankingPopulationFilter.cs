@@ -1,6 +1,5 @@
-// Stand-in for the leaderboard service's population filter: every player, or the player's friends.
+// Stand-in for the leaderboard service's population filter: the code asks for every player.
 public enum ERankingPopulationFilter
 {
-  AllUsers,
-  Friends
+  AllUsers
 }

@@ -1,5 +1,5 @@
 // Stand-in for the leaderboard/achievement service: answers ranking pages from the rows added with
-// AddRow (per leaderboard id, ordered by rank); the stand-in player has no friends.
+// AddRow (per leaderboard id, ordered by rank).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -42,13 +42,6 @@ public class UserGameCenter
     rows.Insert(index, row);
   }
 
-  /// <summary>Removes every row of every leaderboard and the page read (the service is static: a test starts clean with it).</summary>
-  public void ClearRows()
-  {
-    _rows.Clear();
-    _loadedPage.Clear();
-  }
-
   /// <summary>
   /// Reads page number <paramref name="page"/> (1-based) of <paramref name="pageSize"/> rows: global
   /// positions (page - 1) * pageSize + 1 to page * pageSize. Success keeps that page for GetRankingAt;
@@ -58,7 +51,7 @@ public class UserGameCenter
   {
     _loadedPage.Clear();
     List<RankingRow> rows;
-    if (filter == ERankingPopulationFilter.AllUsers && _rows.TryGetValue(leaderboard, out rows) && page >= 1)
+    if (_rows.TryGetValue(leaderboard, out rows) && page >= 1)
     {
       int first = (page - 1) * pageSize + 1;
       for (int position = first; position < first + pageSize && position <= rows.Count; position++)
@@ -83,15 +76,5 @@ public class UserGameCenter
       return row;
     }
     return null;
-  }
-
-  /// <summary>The player unlocked this achievement.</summary>
-  public void UnlockAchievement(int achievementId)
-  {
-    Debug.Log("[UserGameCenter] Achievement unlocked: " + achievementId);
-    if (onAchievementUnlocked != null)
-    {
-      onAchievementUnlocked(achievementId);
-    }
   }
 }

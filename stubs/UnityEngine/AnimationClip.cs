@@ -27,10 +27,6 @@ namespace UnityEngine
       {
         return _wrapMode;
       }
-      set
-      {
-        _wrapMode = value;
-      }
     }
   }
 }

@@ -92,11 +92,6 @@ namespace UnityEngine
       return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
     }
 
-    public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-    {
-      return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-    }
-
     private static int CompareByTime(Keyframe a, Keyframe b)
     {
       return a.time.CompareTo(b.time);

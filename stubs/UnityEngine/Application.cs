@@ -1,5 +1,5 @@
-// Part of the plain stand-in for the Unity engine: the application. Quit and OpenURL print and record what
-// was asked; levels are scenes the host registers by name and LoadLevel builds with Host.LoadScene.
+// Part of the plain stand-in for the Unity engine: the application. Quit prints; OpenURL prints and records
+// the address; levels are scenes the host registers by name and LoadLevel builds with Host.LoadScene.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,13 +12,7 @@ namespace UnityEngine
     private static string _pendingLevel;
     private static string _loadedLevelName = "";
     private static string _persistentDataPath = Path.Combine(Path.GetTempPath(), "persistent-data");
-    private static bool _quitRequested;
     private static List<string> _openedUrls = new List<string>();
-
-    public static bool QuitRequested
-    {
-      get { return _quitRequested; }
-    }
 
     public static List<string> OpenedUrls
     {
@@ -44,7 +38,6 @@ namespace UnityEngine
     public static void Quit()
     {
       Console.WriteLine("Application.Quit");
-      _quitRequested = true;
     }
 
     public static void OpenURL(string url)
@@ -58,8 +51,8 @@ namespace UnityEngine
       _levels[name] = build;
     }
 
-    /// <summary>Destroys the scene (but objects kept by DontDestroyOnLoad) and builds the named level; called
-    /// during a frame, it happens at the end of that frame.</summary>
+    /// <summary>Destroys the scene and builds the named level; called during a frame, it happens at the end
+    /// of that frame.</summary>
     public static void LoadLevel(string name)
     {
       if (!_levels.ContainsKey(name))
@@ -91,7 +84,6 @@ namespace UnityEngine
     {
       _pendingLevel = null;
       _loadedLevelName = "";
-      _quitRequested = false;
       _openedUrls.Clear();
     }
   }

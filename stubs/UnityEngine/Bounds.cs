@@ -18,10 +18,6 @@ namespace UnityEngine
       {
         return _center;
       }
-      set
-      {
-        _center = value;
-      }
     }
 
     public Vector3 size
@@ -30,10 +26,6 @@ namespace UnityEngine
       {
         return _extents * 2f;
       }
-      set
-      {
-        _extents = value * 0.5f;
-      }
     }
 
     public Vector3 extents
@@ -41,10 +33,6 @@ namespace UnityEngine
       get
       {
         return _extents;
-      }
-      set
-      {
-        _extents = value;
       }
     }
 
@@ -64,24 +52,12 @@ namespace UnityEngine
       }
     }
 
-    public bool Contains(Vector3 point)
-    {
-      Vector3 lo = min;
-      Vector3 hi = max;
-      return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-    }
-
     /// <summary>The point of the box nearest to the given one.</summary>
     internal Vector3 ClosestPoint(Vector3 point)
     {
       Vector3 lo = min;
       Vector3 hi = max;
       return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
-    }
-
-    public override string ToString()
-    {
-      return "Center: " + _center + ", Extents: " + _extents;
     }
   }
 }

@@ -60,7 +60,6 @@ namespace UnityEngine
       float tNear = float.NegativeInfinity;
       float tFar = float.PositiveInfinity;
       int axis = -1;
-      float side = 0f;
       for (int i = 0; i < 3; i++)
       {
         float oi = i == 0 ? o.x : (i == 1 ? o.y : o.z);
@@ -77,19 +76,16 @@ namespace UnityEngine
         }
         float t1 = (loi - oi) / di;
         float t2 = (hii - oi) / di;
-        float s = -1f;
         if (t1 > t2)
         {
           float tmp = t1;
           t1 = t2;
           t2 = tmp;
-          s = 1f;
         }
         if (t1 > tNear)
         {
           tNear = t1;
           axis = i;
-          side = s;
         }
         if (t2 < tFar)
         {
@@ -104,12 +100,7 @@ namespace UnityEngine
       {
         return false;
       }
-      Vector3 localNormal = new Vector3(axis == 0 ? side : 0f, axis == 1 ? side : 0f, axis == 2 ? side : 0f);
-      Vector3 normal = new Vector3(
-        toLocal.m00 * localNormal.x + toLocal.m10 * localNormal.y + toLocal.m20 * localNormal.z,
-        toLocal.m01 * localNormal.x + toLocal.m11 * localNormal.y + toLocal.m21 * localNormal.z,
-        toLocal.m02 * localNormal.x + toLocal.m12 * localNormal.y + toLocal.m22 * localNormal.z);
-      hit = new RaycastHit(this, ray.GetPoint(tNear), normal.normalized, tNear);
+      hit = new RaycastHit(this, tNear);
       return true;
     }
 

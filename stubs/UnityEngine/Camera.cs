@@ -1,5 +1,5 @@
 // Part of the plain stand-in for the Unity engine: a perspective camera looking along its
-// transform's forward axis (nothing is rendered). Its screen size is settable by the host.
+// transform's forward axis (nothing is rendered), on a 1024 x 768 screen.
 using System;
 
 namespace UnityEngine
@@ -11,36 +11,9 @@ namespace UnityEngine
     [SerializeField]
     private float _nearClipPlane = 0.3f;
     [SerializeField]
-    private float _farClipPlane = 1000f;
-    [SerializeField]
     private int _pixelWidth = 1024;
     [SerializeField]
     private int _pixelHeight = 768;
-
-    /// <summary>The first enabled camera of a live object tagged MainCamera, else the first enabled one.</summary>
-    public static Camera main
-    {
-      get
-      {
-        Camera first = null;
-        foreach (GameObject go in Host.LiveObjects)
-        {
-          Camera cam = go.GetComponent<Camera>();
-          if (cam != null && cam.enabled)
-          {
-            if (go.CompareTag("MainCamera"))
-            {
-              return cam;
-            }
-            if (first == null)
-            {
-              first = cam;
-            }
-          }
-        }
-        return first;
-      }
-    }
 
     /// <summary>Vertical field of view in degrees.</summary>
     public float fieldOfView
@@ -55,39 +28,11 @@ namespace UnityEngine
       }
     }
 
-    public float nearClipPlane
-    {
-      get
-      {
-        return _nearClipPlane;
-      }
-      set
-      {
-        _nearClipPlane = value;
-      }
-    }
-
-    public float farClipPlane
-    {
-      get
-      {
-        return _farClipPlane;
-      }
-      set
-      {
-        _farClipPlane = value;
-      }
-    }
-
     public int pixelWidth
     {
       get
       {
         return _pixelWidth;
-      }
-      set
-      {
-        _pixelWidth = value;
       }
     }
 
@@ -96,10 +41,6 @@ namespace UnityEngine
       get
       {
         return _pixelHeight;
-      }
-      set
-      {
-        _pixelHeight = value;
       }
     }
 
@@ -143,11 +84,6 @@ namespace UnityEngine
     {
       Vector3 v = WorldToViewportPoint(position);
       return new Vector3(v.x * _pixelWidth, v.y * _pixelHeight, v.z);
-    }
-
-    public Vector3 ScreenToWorldPoint(Vector3 position)
-    {
-      return ViewportToWorldPoint(ScreenToViewport(position));
     }
 
     private Vector3 ScreenToViewport(Vector3 position)

@@ -1,6 +1,4 @@
 // Part of the plain stand-in for the Unity engine: an RGBA colour with components in [0, 1].
-using System;
-
 namespace UnityEngine
 {
   public struct Color
@@ -50,27 +48,11 @@ namespace UnityEngine
       }
     }
 
-    public static Color green
-    {
-      get
-      {
-        return new Color(0f, 1f, 0f, 1f);
-      }
-    }
-
     public static Color blue
     {
       get
       {
         return new Color(0f, 0f, 1f, 1f);
-      }
-    }
-
-    public static Color yellow
-    {
-      get
-      {
-        return new Color(1f, 0.92156863f, 0.015686275f, 1f);
       }
     }
 

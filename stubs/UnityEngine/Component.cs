@@ -1,6 +1,4 @@
 // Part of the plain stand-in for the Unity engine: the base of everything attached to a GameObject.
-using System;
-
 namespace UnityEngine
 {
   public class Component : Object
@@ -39,22 +37,11 @@ namespace UnityEngine
     public string tag
     {
       get { return _gameObject.tag; }
-      set { _gameObject.tag = value; }
-    }
-
-    public bool CompareTag(string tag)
-    {
-      return _gameObject.CompareTag(tag);
     }
 
     public T GetComponent<T>() where T : Component
     {
       return _gameObject.GetComponent<T>();
-    }
-
-    public Component GetComponent(Type type)
-    {
-      return _gameObject.GetComponent(type);
     }
 
     public T[] GetComponents<T>() where T : Component
@@ -72,34 +59,14 @@ namespace UnityEngine
       return _gameObject.GetComponentsInChildren<T>();
     }
 
-    public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
-    {
-      return _gameObject.GetComponentsInChildren<T>(includeInactive);
-    }
-
-    public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-    {
-      return _gameObject.GetComponentsInChildren(type, includeInactive);
-    }
-
     public void SendMessage(string methodName)
     {
       _gameObject.SendMessage(methodName);
     }
 
-    public void SendMessage(string methodName, object value)
-    {
-      _gameObject.SendMessage(methodName, value);
-    }
-
     public void SendMessage(string methodName, SendMessageOptions options)
     {
       _gameObject.SendMessage(methodName, options);
-    }
-
-    public void SendMessage(string methodName, object value, SendMessageOptions options)
-    {
-      _gameObject.SendMessage(methodName, value, options);
     }
   }
 }

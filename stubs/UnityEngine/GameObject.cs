@@ -11,7 +11,6 @@ namespace UnityEngine
     private bool _isStatic;
     internal bool _activeSelf = true;
     internal bool _prefab;
-    internal bool _dontDestroyOnLoad;
     internal List<Component> _components = new List<Component>();
 
     public GameObject() : this("New Game Object")
@@ -83,11 +82,6 @@ namespace UnityEngine
     internal bool IsLive
     {
       get { return !_destroyed && activeInHierarchy && !_transform.root.gameObject._prefab; }
-    }
-
-    public bool CompareTag(string tag)
-    {
-      return _tag == tag;
     }
 
     public void SetActive(bool value)

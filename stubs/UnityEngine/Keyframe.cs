@@ -30,10 +30,6 @@ namespace UnityEngine
       {
         return _time;
       }
-      set
-      {
-        _time = value;
-      }
     }
 
     public float value
@@ -41,10 +37,6 @@ namespace UnityEngine
       get
       {
         return _value;
-      }
-      set
-      {
-        _value = value;
       }
     }
 
@@ -54,10 +46,6 @@ namespace UnityEngine
       {
         return _inTangent;
       }
-      set
-      {
-        _inTangent = value;
-      }
     }
 
     public float outTangent
@@ -65,10 +53,6 @@ namespace UnityEngine
       get
       {
         return _outTangent;
-      }
-      set
-      {
-        _outTangent = value;
       }
     }
   }

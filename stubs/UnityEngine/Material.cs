@@ -39,18 +39,6 @@ namespace UnityEngine
       }
     }
 
-    public Texture mainTexture
-    {
-      get
-      {
-        return GetTexture("_MainTex");
-      }
-      set
-      {
-        SetTexture("_MainTex", value);
-      }
-    }
-
     /// <summary>The colour set under the name; clear when there is none.</summary>
     public Color GetColor(string propertyName)
     {
@@ -67,46 +55,14 @@ namespace UnityEngine
       _colors[propertyName] = color;
     }
 
-    /// <summary>The float set under the name; 0 when there is none.</summary>
-    public float GetFloat(string propertyName)
-    {
-      float value;
-      if (_floats.TryGetValue(propertyName, out value))
-      {
-        return value;
-      }
-      return 0f;
-    }
-
     public void SetFloat(string propertyName, float value)
     {
       _floats[propertyName] = value;
     }
 
-    public Texture GetTexture(string propertyName)
-    {
-      Texture value;
-      if (_textures.TryGetValue(propertyName, out value))
-      {
-        return value;
-      }
-      return null;
-    }
-
     public void SetTexture(string propertyName, Texture texture)
     {
       _textures[propertyName] = texture;
-    }
-
-    /// <summary>The scale set under the name; one when there is none.</summary>
-    public Vector2 GetTextureScale(string propertyName)
-    {
-      Vector2 value;
-      if (_textureScales.TryGetValue(propertyName, out value))
-      {
-        return value;
-      }
-      return Vector2.one;
     }
 
     public void SetTextureScale(string propertyName, Vector2 scale)

@@ -6,10 +6,8 @@ namespace UnityEngine
   public static class Mathf
   {
     public const float PI = (float)Math.PI;
-    public const float Deg2Rad = (float)(Math.PI / 180.0);
     public const float Rad2Deg = (float)(180.0 / Math.PI);
     public const float Infinity = float.PositiveInfinity;
-    public const float Epsilon = float.Epsilon;
 
     public static float Sin(float f)
     {
@@ -36,19 +34,9 @@ namespace UnityEngine
       return (float)Math.Sqrt(f);
     }
 
-    public static float Pow(float f, float p)
-    {
-      return (float)Math.Pow(f, p);
-    }
-
     public static float Abs(float f)
     {
       return Math.Abs(f);
-    }
-
-    public static int Abs(int value)
-    {
-      return Math.Abs(value);
     }
 
     public static float Min(float a, float b)
@@ -81,12 +69,6 @@ namespace UnityEngine
         }
       }
       return m;
-    }
-
-    /// <summary>1 for zero or positive, -1 for negative, as the engine does.</summary>
-    public static float Sign(float f)
-    {
-      return f >= 0f ? 1f : -1f;
     }
 
     public static float Clamp(float value, float min, float max)
@@ -123,31 +105,6 @@ namespace UnityEngine
     public static float Lerp(float a, float b, float t)
     {
       return a + (b - a) * Clamp01(t);
-    }
-
-    public static float MoveTowards(float current, float target, float maxDelta)
-    {
-      if (Math.Abs(target - current) <= maxDelta)
-      {
-        return target;
-      }
-      return current + Sign(target - current) * maxDelta;
-    }
-
-    /// <summary>Loops t into [0, length).</summary>
-    public static float Repeat(float t, float length)
-    {
-      return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
-    }
-
-    public static bool Approximately(float a, float b)
-    {
-      return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-    }
-
-    public static int FloorToInt(float f)
-    {
-      return (int)Math.Floor(f);
     }
 
     public static int CeilToInt(float f)

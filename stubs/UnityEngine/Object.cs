@@ -111,19 +111,5 @@ namespace UnityEngine
     {
       return FindObjectOfType(typeof(T)) as T;
     }
-
-    /// <summary>Keeps the object's root through Application.LoadLevel.</summary>
-    public static void DontDestroyOnLoad(Object target)
-    {
-      GameObject go = target as GameObject;
-      if (go == null && target is Component)
-      {
-        go = ((Component)target).gameObject;
-      }
-      if (go != null)
-      {
-        go.transform.root.gameObject._dontDestroyOnLoad = true;
-      }
-    }
   }
 }

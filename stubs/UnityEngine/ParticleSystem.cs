@@ -1,5 +1,5 @@
-// Part of the plain stand-in for the Unity engine: a particle system that keeps its settings and
-// whether it plays (no particles are made).
+// Part of the plain stand-in for the Unity engine: a particle system that keeps its settings; no particles
+// are made, so Play and Stop have nothing to do.
 namespace UnityEngine
 {
   public sealed class ParticleSystem : Component
@@ -10,10 +10,6 @@ namespace UnityEngine
     private Color _startColor = Color.white;
     [SerializeField]
     private float _startSize = 1f;
-    [SerializeField]
-    private float _startLifetime = 5f;
-
-    private bool _playing;
 
     public float playbackSpeed
     {
@@ -51,42 +47,14 @@ namespace UnityEngine
       }
     }
 
-    public float startLifetime
-    {
-      get
-      {
-        return _startLifetime;
-      }
-      set
-      {
-        _startLifetime = value;
-      }
-    }
-
-    public bool isPlaying
-    {
-      get
-      {
-        return _playing;
-      }
-    }
-
-    /// <summary>Plays this system and the ones below it.</summary>
     public void Play()
     {
-      foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
-      {
-        system._playing = true;
-      }
+      // No particles are made: nothing to start.
     }
 
-    /// <summary>Stops this system and the ones below it.</summary>
     public void Stop()
     {
-      foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>())
-      {
-        system._playing = false;
-      }
+      // No particles are made: nothing to stop.
     }
   }
 }

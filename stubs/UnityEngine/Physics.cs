@@ -11,16 +11,6 @@ namespace UnityEngine
       return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity);
     }
 
-    public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-    {
-      return Raycast(new Ray(origin, direction), out hitInfo, distance);
-    }
-
-    public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-    {
-      return Raycast(ray, out hitInfo, Mathf.Infinity);
-    }
-
     /// <summary>The nearest hit along the ray within the distance.</summary>
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
     {
@@ -37,11 +27,6 @@ namespace UnityEngine
       return found;
     }
 
-    public static RaycastHit[] RaycastAll(Ray ray)
-    {
-      return RaycastAll(ray, Mathf.Infinity);
-    }
-
     /// <summary>Every collider the ray enters within the distance, in no set order.</summary>
     public static RaycastHit[] RaycastAll(Ray ray, float distance)
     {
@@ -55,11 +40,6 @@ namespace UnityEngine
         }
       }
       return hits.ToArray();
-    }
-
-    public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
-    {
-      return RaycastAll(new Ray(origin, direction), distance);
     }
 
     /// <summary>The colliders touching the sphere (judged by their bounds, spheres exactly).</summary>

@@ -44,11 +44,6 @@ namespace UnityEngine
       return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
     }
 
-    public static Quaternion Euler(Vector3 euler)
-    {
-      return Euler(euler.x, euler.y, euler.z);
-    }
-
     public static Quaternion LookRotation(Vector3 forward)
     {
       return LookRotation(forward, Vector3.up);
@@ -123,88 +118,6 @@ namespace UnityEngine
       return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
     }
 
-    public static float Dot(Quaternion a, Quaternion b)
-    {
-      return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-    }
-
-    /// <summary>Spherical interpolation along the shorter arc, t clamped to [0, 1].</summary>
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-    {
-      t = Mathf.Clamp01(t);
-      double d = Dot(a, b);
-      if (d < 0.0)
-      {
-        b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-        d = -d;
-      }
-      double wa;
-      double wb;
-      if (d > 0.9995)
-      {
-        wa = 1.0 - t;
-        wb = t;
-      }
-      else
-      {
-        double theta = Math.Acos(d);
-        double sin = Math.Sin(theta);
-        wa = Math.Sin((1.0 - t) * theta) / sin;
-        wb = Math.Sin(t * theta) / sin;
-      }
-      return Normalized(new Quaternion((float)(a.x * wa + b.x * wb), (float)(a.y * wa + b.y * wb),
-        (float)(a.z * wa + b.z * wb), (float)(a.w * wa + b.w * wb)));
-    }
-
-    /// <summary>Euler angles in degrees, each in [0, 360).</summary>
-    public Vector3 eulerAngles
-    {
-      get
-      {
-        Quaternion q = Normalized(this);
-        float m02 = 2f * (q.x * q.z + q.w * q.y);
-        float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-        float m10 = 2f * (q.x * q.y + q.w * q.z);
-        float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-        float m12 = 2f * (q.y * q.z - q.w * q.x);
-        float m20 = 2f * (q.x * q.z - q.w * q.y);
-        float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-        double ax = Math.Asin(Math.Max(-1.0, Math.Min(1.0, -m12)));
-        double ay;
-        double az;
-        if (Math.Abs(m12) < 0.9999)
-        {
-          ay = Math.Atan2(m02, m22);
-          az = Math.Atan2(m10, m11);
-        }
-        else
-        {
-          ay = Math.Atan2(-m20, m00);
-          az = 0.0;
-        }
-        return new Vector3(Wrap(ax), Wrap(ay), Wrap(az));
-      }
-      set
-      {
-        this = Euler(value);
-      }
-    }
-
-    private static float Wrap(double radians)
-    {
-      double deg = radians * 180.0 / Math.PI;
-      deg = deg % 360.0;
-      if (deg < 0.0)
-      {
-        deg += 360.0;
-      }
-      if (deg >= 359.99995)
-      {
-        deg = 0.0;
-      }
-      return (float)deg;
-    }
-
     public static Quaternion operator *(Quaternion a, Quaternion b)
     {
       return new Quaternion(
@@ -219,36 +132,6 @@ namespace UnityEngine
       Vector3 u = new Vector3(q.x, q.y, q.z);
       Vector3 t = 2f * Vector3.Cross(u, v);
       return v + q.w * t + Vector3.Cross(u, t);
-    }
-
-    public static bool operator ==(Quaternion a, Quaternion b)
-    {
-      return Dot(a, b) > 0.999999f;
-    }
-
-    public static bool operator !=(Quaternion a, Quaternion b)
-    {
-      return !(a == b);
-    }
-
-    public override bool Equals(object other)
-    {
-      if (!(other is Quaternion))
-      {
-        return false;
-      }
-      Quaternion q = (Quaternion)other;
-      return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-    }
-
-    public override int GetHashCode()
-    {
-      return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-    }
-
-    public override string ToString()
-    {
-      return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
     }
   }
 }

@@ -18,10 +18,6 @@ namespace UnityEngine
       {
         return _origin;
       }
-      set
-      {
-        _origin = value;
-      }
     }
 
     public Vector3 direction
@@ -30,20 +26,11 @@ namespace UnityEngine
       {
         return _direction;
       }
-      set
-      {
-        _direction = value.normalized;
-      }
     }
 
     public Vector3 GetPoint(float distance)
     {
       return _origin + _direction * distance;
-    }
-
-    public override string ToString()
-    {
-      return "Origin: " + _origin + ", Dir: " + _direction;
     }
   }
 }

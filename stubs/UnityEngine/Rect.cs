@@ -10,8 +10,8 @@ namespace UnityEngine
 
     public Rect(float left, float top, float width, float height)
     {
-      this.x = left;
-      this.y = top;
+      x = left;
+      y = top;
       this.width = width;
       this.height = height;
     }

@@ -11,18 +11,6 @@ namespace UnityEngine
     [SerializeField]
     private float _radius = 0.5f;
 
-    public Vector3 center
-    {
-      get
-      {
-        return _center;
-      }
-      set
-      {
-        _center = value;
-      }
-    }
-
     public float radius
     {
       get
@@ -65,8 +53,7 @@ namespace UnityEngine
       {
         return false;
       }
-      Vector3 p = ray.GetPoint(t);
-      hit = new RaycastHit(this, p, (p - c).normalized, t);
+      hit = new RaycastHit(this, t);
       return true;
     }
 

@@ -101,12 +101,6 @@ namespace UnityEngine
       get { return ReferenceEquals(_parent, null) ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
     }
 
-    public Vector3 eulerAngles
-    {
-      get { return rotation.eulerAngles; }
-      set { rotation = Quaternion.Euler(value); }
-    }
-
     /// <summary>The world y axis of the object; setting it turns the object from the world up to it.</summary>
     public Vector3 up
     {
@@ -132,11 +126,6 @@ namespace UnityEngine
       get { return rotation * Vector3.right; }
     }
 
-    public Vector3 forward
-    {
-      get { return rotation * Vector3.forward; }
-    }
-
     public Matrix4x4 localToWorldMatrix
     {
       get
@@ -149,26 +138,6 @@ namespace UnityEngine
     public Matrix4x4 worldToLocalMatrix
     {
       get { return localToWorldMatrix.inverse; }
-    }
-
-    /// <summary>Moves the object along its own axes.</summary>
-    public void Translate(Vector3 translation)
-    {
-      position = position + rotation * translation;
-    }
-
-    public void LookAt(Transform target)
-    {
-      LookAt(target.position);
-    }
-
-    public void LookAt(Vector3 worldPosition)
-    {
-      Vector3 direction = worldPosition - position;
-      if (direction.sqrMagnitude > 0f)
-      {
-        rotation = Quaternion.LookRotation(direction, Vector3.up);
-      }
     }
 
     public int childCount

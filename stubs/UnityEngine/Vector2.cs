@@ -38,37 +38,11 @@ namespace UnityEngine
       }
     }
 
-    public static Vector2 right
-    {
-      get
-      {
-        return new Vector2(1f, 0f);
-      }
-    }
-
     public float magnitude
     {
       get
       {
         return (float)Math.Sqrt(x * x + y * y);
-      }
-    }
-
-    public float sqrMagnitude
-    {
-      get
-      {
-        return x * x + y * y;
-      }
-    }
-
-    public Vector2 normalized
-    {
-      get
-      {
-        Vector2 v = this;
-        v.Normalize();
-        return v;
       }
     }
 
@@ -92,11 +66,6 @@ namespace UnityEngine
       return a.x * b.x + a.y * b.y;
     }
 
-    public static float Distance(Vector2 a, Vector2 b)
-    {
-      return (a - b).magnitude;
-    }
-
     public static Vector2 operator +(Vector2 a, Vector2 b)
     {
       return new Vector2(a.x + b.x, a.y + b.y);
@@ -112,49 +81,9 @@ namespace UnityEngine
       return new Vector2(-a.x, -a.y);
     }
 
-    public static Vector2 operator *(Vector2 a, float d)
-    {
-      return new Vector2(a.x * d, a.y * d);
-    }
-
-    public static Vector2 operator *(float d, Vector2 a)
-    {
-      return new Vector2(a.x * d, a.y * d);
-    }
-
     public static Vector2 operator /(Vector2 a, float d)
     {
       return new Vector2(a.x / d, a.y / d);
-    }
-
-    public static bool operator ==(Vector2 a, Vector2 b)
-    {
-      return (a - b).sqrMagnitude < 1e-10f;
-    }
-
-    public static bool operator !=(Vector2 a, Vector2 b)
-    {
-      return !(a == b);
-    }
-
-    public override bool Equals(object other)
-    {
-      if (!(other is Vector2))
-      {
-        return false;
-      }
-      Vector2 v = (Vector2)other;
-      return x.Equals(v.x) && y.Equals(v.y);
-    }
-
-    public override int GetHashCode()
-    {
-      return x.GetHashCode() ^ (y.GetHashCode() << 2);
-    }
-
-    public override string ToString()
-    {
-      return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
     }
   }
 }

@@ -16,13 +16,6 @@ namespace UnityEngine
       this.z = z;
     }
 
-    public Vector3(float x, float y)
-    {
-      this.x = x;
-      this.y = y;
-      this.z = 0f;
-    }
-
     public static Vector3 zero
     {
       get
@@ -79,14 +72,6 @@ namespace UnityEngine
       }
     }
 
-    public static Vector3 back
-    {
-      get
-      {
-        return new Vector3(0f, 0f, -1f);
-      }
-    }
-
     public float magnitude
     {
       get
@@ -130,13 +115,6 @@ namespace UnityEngine
       }
     }
 
-    public void Scale(Vector3 scale)
-    {
-      x *= scale.x;
-      y *= scale.y;
-      z *= scale.z;
-    }
-
     public static Vector3 Scale(Vector3 a, Vector3 b)
     {
       return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -155,21 +133,6 @@ namespace UnityEngine
     public static float Distance(Vector3 a, Vector3 b)
     {
       return (a - b).magnitude;
-    }
-
-    /// <summary>Angle in degrees between two directions (0 to 180).</summary>
-    public static float Angle(Vector3 from, Vector3 to)
-    {
-      float d = Dot(from.normalized, to.normalized);
-      if (d > 1f)
-      {
-        d = 1f;
-      }
-      if (d < -1f)
-      {
-        d = -1f;
-      }
-      return (float)(Math.Acos(d) * 180.0 / Math.PI);
     }
 
     /// <summary>Interpolates with t clamped to [0, 1].</summary>
