@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -10,14 +9,11 @@ using Xunit;
 public class DamageTests : IDisposable
 {
   private InGameSceneBuilder _scene;
-  private string _savedDataPath;
   private List<string> _output = new List<string>();
 
   public DamageTests()
   {
-    // Settings of this test's own, away from any other run's.
-    _savedDataPath = Application.persistentDataPath;
-    Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "damage-tests-" + Guid.NewGuid().ToString("N"));
+    TestSupport.UseNewDataFolder();
     _scene = new InGameSceneBuilder();
     _scene.Output = _output.Add;
     _scene.Build();
@@ -26,9 +22,6 @@ public class DamageTests : IDisposable
   public void Dispose()
   {
     Host.Reset();
-    string dataPath = Application.persistentDataPath;
-    Application.persistentDataPath = _savedDataPath;
-    Directory.Delete(dataPath, true);
   }
 
   private static DamageProperties Damage(int amount, PowerCard.EEffectType effect)

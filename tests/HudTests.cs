@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -11,13 +10,10 @@ using Xunit;
 public class HudTests : IDisposable
 {
   private InGameSceneBuilder _scene;
-  private string _savedDataPath;
 
   public HudTests()
   {
-    // Settings of this test's own, away from any other run's.
-    _savedDataPath = Application.persistentDataPath;
-    Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "damage-tests-" + Guid.NewGuid().ToString("N"));
+    TestSupport.UseNewDataFolder();
     _scene = new InGameSceneBuilder();
     _scene.Output = null;
     _scene.Build();
@@ -26,9 +22,6 @@ public class HudTests : IDisposable
   public void Dispose()
   {
     Host.Reset();
-    string dataPath = Application.persistentDataPath;
-    Application.persistentDataPath = _savedDataPath;
-    Directory.Delete(dataPath, true);
   }
 
   private static void Click(UIButton button)

@@ -12,13 +12,11 @@ using Xunit;
 /// </summary>
 public class MenuTests : IDisposable
 {
-  private string _savedDataPath;
   private MenuSceneBuilder _menu;
 
   public MenuTests()
   {
-    _savedDataPath = Application.persistentDataPath;
-    Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "menu-tests-" + Guid.NewGuid().ToString("N"));
+    TestSupport.UseNewDataFolder();
     _menu = new MenuSceneBuilder();
     _menu.Build();
     Host.Frame();
@@ -27,7 +25,6 @@ public class MenuTests : IDisposable
   public void Dispose()
   {
     Host.Reset();
-    Application.persistentDataPath = _savedDataPath;
   }
 
   private static void Click(string objectName)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Valbezo.Game;
 using Xunit;
@@ -12,20 +11,17 @@ using Xunit;
 /// </summary>
 public class MissionEventTests : IDisposable
 {
-  private string _savedDataPath;
   private InGameSceneBuilder _scene;
   private List<string> _succeeded = new List<string>();
 
   public MissionEventTests()
   {
-    _savedDataPath = Application.persistentDataPath;
-    Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "mission-tests-" + Guid.NewGuid().ToString("N"));
+    TestSupport.UseNewDataFolder();
   }
 
   public void Dispose()
   {
     _scene.Teardown();
-    Application.persistentDataPath = _savedDataPath;
   }
 
   /// <summary>

@@ -125,7 +125,7 @@ public class MissionFlowTests : IDisposable
     Assert.Equal(new List<string>() { "finished False" }, _events);
 
     Host.Run(2f);
-    Assert.Equal(1, _events.Count);
+    Assert.Single(_events);
     Assert.True(Host.RunUntil(delegate() { return _events.Count == 3; }, 2f));
     Assert.Equal(new List<string>() { "finished False", "early False", "really False" }, _events);
   }
@@ -207,7 +207,7 @@ public class MissionFlowTests : IDisposable
     _scene.Waves.LaunchWave();
 
     LinkedList<Wave> waiting = (LinkedList<Wave>)Host.Get(_scene.Waves, "_waitingWaveList");
-    Assert.Equal(1, waiting.Count);
+    Assert.Single(waiting);
     Wave third = waiting.First.Value;
     Assert.Equal(2, _scene.SpawnPoints.FindAll(delegate(SpawnPoint sp) { return sp.SpawnPointState == SpawnPoint.ESpawnPointState.BUSY; }).Count);
 
@@ -218,39 +218,31 @@ public class MissionFlowTests : IDisposable
   [Fact]
   public void AWarGoodyCrateIsCountedForTheLevelOnceAndEndsWarGoodiesForTheMission()
   {
-    string savedFolder = Application.persistentDataPath;
-    Application.persistentDataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "missionflow-" + Guid.NewGuid().ToString("N"));
-    try
-    {
-      string key = "NumberOfEarnedWarGoodyIn" + InGameSceneBuilder.LevelName;
-      Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.General, key, StaticGameData.maxNumberOfWarGoodyPerLevel - 1);
-      _scene.Build();
-      Host.Frame();
-      Assert.True(_scene.Waves.CanGiveAWarGoody);
+    TestSupport.UseNewDataFolder();
+    string key = "NumberOfEarnedWarGoodyIn" + InGameSceneBuilder.LevelName;
+    Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.General, key, StaticGameData.maxNumberOfWarGoodyPerLevel - 1);
+    _scene.Build();
+    Host.Frame();
+    Assert.True(_scene.Waves.CanGiveAWarGoody);
 
-      CratePattern health = ScriptableObject.CreateInstance<CratePattern>();
-      Crate healthCrate = new GameObject("HealthCrate").AddComponent<Crate>();
-      Host.Set(healthCrate, "_pattern", health);
-      healthCrate.Open();
-      Assert.True(_scene.Waves.CanGiveAWarGoody);
+    CratePattern health = ScriptableObject.CreateInstance<CratePattern>();
+    Crate healthCrate = new GameObject("HealthCrate").AddComponent<Crate>();
+    Host.Set(healthCrate, "_pattern", health);
+    healthCrate.Open();
+    Assert.True(_scene.Waves.CanGiveAWarGoody);
 
-      CratePattern goodies = ScriptableObject.CreateInstance<CratePattern>();
-      goodies.rewardType = CratePattern.ERewardType.REWARD_TYPE_WAR_GOODIES;
-      Crate goodiesCrate = new GameObject("GoodiesCrate").AddComponent<Crate>();
-      Host.Set(goodiesCrate, "_pattern", goodies);
-      goodiesCrate.Open();
-      goodiesCrate.Open();
+    CratePattern goodies = ScriptableObject.CreateInstance<CratePattern>();
+    goodies.rewardType = CratePattern.ERewardType.REWARD_TYPE_WAR_GOODIES;
+    Crate goodiesCrate = new GameObject("GoodiesCrate").AddComponent<Crate>();
+    Host.Set(goodiesCrate, "_pattern", goodies);
+    goodiesCrate.Open();
+    goodiesCrate.Open();
 
-      int stored;
-      Assert.True(Valbezo.Game.UserSettings.Instance.GetStoredValue(Valbezo.Game.EEnvDict.General, key, out stored));
-      Assert.Equal(StaticGameData.maxNumberOfWarGoodyPerLevel, stored);
-      Assert.False(_scene.Waves.CanGiveAWarGoody);
-      Assert.Contains(_output, line => line.Contains("crate reward: REWARD_TYPE_WAR_GOODIES x1"));
-    }
-    finally
-    {
-      Application.persistentDataPath = savedFolder;
-    }
+    int stored;
+    Assert.True(Valbezo.Game.UserSettings.Instance.GetStoredValue(Valbezo.Game.EEnvDict.General, key, out stored));
+    Assert.Equal(StaticGameData.maxNumberOfWarGoodyPerLevel, stored);
+    Assert.False(_scene.Waves.CanGiveAWarGoody);
+    Assert.Contains(_output, line => line.Contains("crate reward: REWARD_TYPE_WAR_GOODIES x1"));
   }
 
   [Theory]

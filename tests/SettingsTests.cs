@@ -9,20 +9,16 @@ using Xunit;
 /// </summary>
 public class SettingsTests : IDisposable
 {
-  private string _savedDataPath;
   private string _dataPath;
 
   public SettingsTests()
   {
-    _savedDataPath = Application.persistentDataPath;
-    _dataPath = Path.Combine(Path.GetTempPath(), "settings-tests-" + Guid.NewGuid().ToString("N"));
-    Application.persistentDataPath = _dataPath;
+    _dataPath = TestSupport.UseNewDataFolder();
   }
 
   public void Dispose()
   {
     Host.Reset();
-    Application.persistentDataPath = _savedDataPath;
   }
 
   [Fact]

@@ -11,21 +11,17 @@ using Xunit;
 /// </summary>
 public class StatsTests : IDisposable
 {
-  private string _savedDataPath;
   private string _dataPath;
   private InGameSceneBuilder _scene;
 
   public StatsTests()
   {
-    _savedDataPath = Application.persistentDataPath;
-    _dataPath = Path.Combine(Path.GetTempPath(), "stats-tests-" + Guid.NewGuid().ToString("N"));
-    Application.persistentDataPath = _dataPath;
+    _dataPath = TestSupport.UseNewDataFolder();
   }
 
   public void Dispose()
   {
     _scene.Teardown();
-    Application.persistentDataPath = _savedDataPath;
   }
 
   /// <summary>
