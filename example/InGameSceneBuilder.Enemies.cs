@@ -411,6 +411,21 @@ public partial class InGameSceneBuilder
     watcher.Builder = this;
   }
 
+  /// <summary>
+  /// The enemy on the field that the log names so (E_BASIC_FIGHTER#1), or null.
+  /// </summary>
+  public Character EnemyNamed(string name)
+  {
+    foreach (Character ch in _enemyIds.Keys)
+    {
+      if (ch != null && ch.gameObject.activeInHierarchy && EnemyName(ch) == name)
+      {
+        return ch;
+      }
+    }
+    return null;
+  }
+
   private string EnemyName(Character ch)
   {
     int id;

@@ -16,6 +16,8 @@ public partial class InGameSceneBuilder
 
   // The lootables picked up, told apart from those left on the floor when they go.
   private HashSet<ILootableItemController> _lootPickedUp = new HashSet<ILootableItemController>();
+  // Drops so far: each dropped item is named after its kind and this number, so a tap can name it.
+  private int _lootDrops;
 
   partial void BuildLootAndMissions()
   {
@@ -104,13 +106,14 @@ public partial class InGameSceneBuilder
   }
 
   /// <summary>
-  /// A lootable: its controller, a glow renderer, its sounds (drop, and collect for the cards), and
+  /// A lootable: its controller, the collider a tap meets, a glow renderer, its sounds (drop, and collect for the cards), and
   /// the drop, idle and disappear animations and the loot effect it takes from FXManager.
   /// </summary>
   private GameObject NewLootablePrefab<T>(string name, params string[] soundFields) where T : ILootableItemController
   {
     GameObject prefab = Host.Prefab(name);
     T controller = prefab.AddComponent<T>();
+    prefab.AddComponent<SphereCollider>();
     GameObject glow = new GameObject("Glow");
     glow.transform.parent = prefab.transform;
     MeshRenderer glowRenderer = glow.AddComponent<MeshRenderer>();
@@ -173,7 +176,8 @@ public partial class InGameSceneBuilder
 
   private void LootHasDropped(LootItem item, ILootableItemController lootable)
   {
-    Log("loot dropped: " + item.GetType().Name + " at " + lootable.GetComponent<Transform>().position);
+    lootable.name = item.GetType().Name + "#" + (++_lootDrops);
+    Log("loot dropped: " + lootable.name + " at " + lootable.GetComponent<Transform>().position);
   }
 
   private void PowerCardLooted(LootablePowerCardController lootable)

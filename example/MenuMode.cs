@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
@@ -18,7 +19,7 @@ public class MenuMode
     MenuSceneBuilder menu = new MenuSceneBuilder();
     menu.Build();
     Host.Run(FramesPerCommand * Time.deltaTime);
-    Print(menu, output);
+    Print(menu.Screens, output);
 
     string line;
     while ((line = input.ReadLine()) != null)
@@ -31,7 +32,7 @@ public class MenuMode
       output.WriteLine("> " + line);
       Send(line, output);
       Host.Run(FramesPerCommand * Time.deltaTime);
-      Print(menu, output);
+      Print(menu.Screens, output);
     }
     Host.Reset();
   }
@@ -51,7 +52,7 @@ public class MenuMode
     }
   }
 
-  private static void Send(string line, TextWriter output)
+  public static void Send(string line, TextWriter output)
   {
     string[] parts = line.Split(new char[] { ' ', '\t' }, 3, System.StringSplitOptions.RemoveEmptyEntries);
     if (parts.Length < 2)
@@ -95,9 +96,12 @@ public class MenuMode
     Input.SetMouse(Vector3.zero, false);
   }
 
-  private static void Print(MenuSceneBuilder menu, TextWriter output)
+  /// <summary>
+  /// The screens among these that are shown, with their texts, then the open popups.
+  /// </summary>
+  public static void Print(IEnumerable<UIPanel> screens, TextWriter output)
   {
-    foreach (UIPanel screen in menu.Screens)
+    foreach (UIPanel screen in screens)
     {
       if (screen != null && screen.gameObject.activeInHierarchy)
       {

@@ -4,7 +4,8 @@ using System;
 /// <summary>
 /// The start. `[mission] [difficulty] [seed] [seconds] [--no-defence]` builds the in-game scene and
 /// plays it frame by frame until the mission's final events or the time limit, printing the game's
-/// events as they happen, then a summary. `menu` hands over to the menu scene's console.
+/// events as they happen, then a summary; with standard input redirected, it plays the taps, slides
+/// and clicks read there (InGameCommands). `menu` hands over to the menu scene's console.
 /// </summary>
 public static class Program
 {
@@ -60,12 +61,15 @@ public static class Program
 
     Console.WriteLine("Mission " + builder.Mission + ", difficulty " + builder.Difficulty + ", seed " + builder.Seed + ", " + seconds + " s, automatic defence " + (builder.AutomaticDefence ? "on" : "off"));
     builder.Build();
+    InGameCommands commands = Console.IsInputRedirected ? new InGameCommands(builder, Console.In, Console.Out) : null;
 
     float victoryTime = -1f;
     while (Time.time < seconds)
     {
+      if (commands != null) commands.BeforeFrame();
       Host.Frame();
       builder.LogFrame();
+      if (commands != null) commands.AfterFrame();
 
       if (builder.MissionReallyFinished) break;
       if (builder.MissionFinished && builder.Victory)

@@ -4,7 +4,8 @@ using UnityEngine;
 /// Reads the touches each frame of play: moves InGameCursor to the touch (the middle of the
 /// touches when there are several) and turns two-finger touches into the double-slide gesture's
 /// events: begin when two fingers come down, move while they move, end when they lift, cancel when
-/// the touch is cancelled or a third finger comes.
+/// the touch is cancelled or a third finger comes. One finger coming down is a tap: it picks up the
+/// lootable item under it, or else fires the selected card's local shot there.
 /// </summary>
 public class InGameInputController : MonoBehaviour
 {
@@ -58,9 +59,38 @@ public class InGameInputController : MonoBehaviour
       InGameCursor.Instance.MoveTo(TouchesMiddle(touchCount));
     }
 
+    if (touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Began)
+    {
+      Tap(Input.GetTouch(0).position);
+    }
+
     if (touchCount == 2)
     {
       UpdateDoubleSlide(Input.GetTouch(0), Input.GetTouch(1));
+    }
+  }
+
+  /// <summary>
+  /// Picks up the lootable item whose collider the ray from the scene camera meets; otherwise starts
+  /// the selected card's local shot at the cursor, which its cooldown may refuse.
+  /// </summary>
+  private void Tap(Vector2 position)
+  {
+    Ray ray = CavemenSingleton.CameraControllerInstance.gameObject.camera.ScreenPointToRay(position);
+    foreach (RaycastHit hit in Physics.RaycastAll(ray, Mathf.Infinity))
+    {
+      ILootableItemController lootable = hit.collider.GetComponent<ILootableItemController>();
+      if (lootable != null)
+      {
+        lootable.OnItemClicked();
+        return;
+      }
+    }
+
+    PowerController power = CavemenSingleton.DeckManager.GetSelectedPower();
+    if (power != null)
+    {
+      power.Start(PowerController.EPowerType.E_LOCAL, position);
     }
   }
 

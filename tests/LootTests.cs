@@ -87,8 +87,8 @@ public class LootTests : IDisposable
   }
 
   /// <summary>
-  /// Drops the item: a tap during its fall leaves the effect's value as it was; once landed, a tap
-  /// changes it, and the item then goes back to its pool.
+  /// Drops the item: a click during its fall leaves the effect's value as it was; once landed, a
+  /// tap on it picks it up and changes it, and the item then goes back to its pool.
   /// </summary>
   private void PickUp(LootItem item, Func<int> effect)
   {
@@ -99,7 +99,10 @@ public class LootTests : IDisposable
     Assert.Equal(before, effect());
     Host.Run(1f);
     Assert.True(lootable.gameObject.activeSelf);
-    lootable.OnItemClicked();
+    Vector3 screen = _scene.Camera.WorldToScreenPoint(lootable.transform.position);
+    Input.SetTouches(new Touch(0, new Vector2(screen.x, screen.y), TouchPhase.Began));
+    Host.Frame();
+    Input.SetTouches();
     Assert.NotEqual(before, effect());
     Host.Run(1f);
     Assert.False(lootable.gameObject.activeSelf);

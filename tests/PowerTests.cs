@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -84,12 +85,14 @@ public class PowerTests : IDisposable
     Character enemy = AliveEnemies()[0];
     enemy.hitPointProperties.hitPoint = 1;
 
+    // The tap fires the shot at the enemy under the cursor and restarts the local cooldown.
     Vector2 touch = ScreenPosition(enemy);
     Input.SetTouches(Finger(0, touch.x, touch.y, TouchPhase.Began));
     Host.Frame();
+    Input.SetTouches();
     Assert.Same(enemy, InGameCursor.Instance.ClosestHittable);
+    Assert.False(power.IsCooldownOver(PowerController.EPowerType.E_LOCAL));
 
-    Assert.True(power.Start(PowerController.EPowerType.E_LOCAL, InGameCursor.Instance.ScreenSpacePosition));
     // A second projectile, as the automatic defence fires, reaches the enemy dead: no second kill.
     Assert.True(power.StartPowerEffect(enemy.transform, PowerController.EPowerType.E_LOCAL));
     Assert.True(Host.RunUntil(delegate() { return !enemy.IsAlive; }, 5f));
@@ -97,6 +100,29 @@ public class PowerTests : IDisposable
     Assert.Contains(_output, line => line.Contains("power launched: FIRE CLUB"));
     Assert.Single(_output, line => line.Contains("power hit: FIRE CLUB, damage 40"));
     Assert.Single(_output, line => line.Contains("power kill: " + enemy.characterType + " by FIRE CLUB (E_LOCAL)"));
+  }
+
+  [Fact]
+  public void TheRunPlaysTheTapsAndClicksOfItsInputAtTheirTimeAndSkipsTheOthers()
+  {
+    Build();
+    StringWriter printed = new StringWriter();
+    InGameCommands commands = new InGameCommands(_scene, new StringReader("3 tap E_BASIC_FIGHTER#1\nnot a command\n3.5 tap Nobody\n4 PauseButton OnClick\n"), printed);
+    while (Time.time < 4.5f)
+    {
+      commands.BeforeFrame();
+      Host.Frame();
+      commands.AfterFrame();
+    }
+
+    int tap = _output.FindIndex(line => line.Contains("> 3 tap E_BASIC_FIGHTER#1"));
+    Assert.True(tap >= 0);
+    Assert.Contains("power launched: FIRE CLUB", _output[tap + 1]);
+    Assert.Contains(_output, line => line.Contains("> 4 PauseButton OnClick"));
+    Assert.True(_scene.Flow.Paused);
+    Assert.Equal("skipped \"not a command\" (expected: <seconds> <command>)" + Environment.NewLine
+      + "  (no enemy or object named Nobody)" + Environment.NewLine, printed.ToString().Substring(0, printed.ToString().IndexOf("[screen")));
+    Assert.Contains("[screen PausePanel]", printed.ToString());
   }
 
   [Fact]
