@@ -106,8 +106,9 @@ public partial class InGameSceneBuilder
   }
 
   /// <summary>
-  /// A lootable: its controller, the collider a tap meets, a glow renderer, its sounds (drop, and collect for the cards), and
-  /// the drop, idle and disappear animations and the loot effect it takes from FXManager.
+  /// A lootable: its controller, the collider a tap meets, a glow renderer, its sounds (drop, and
+  /// collect for the cards), and the drop, idle and disappear animations and the loot effect it takes
+  /// from FXManager.
   /// </summary>
   private GameObject NewLootablePrefab<T>(string name, params string[] soundFields) where T : ILootableItemController
   {
