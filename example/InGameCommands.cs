@@ -9,8 +9,10 @@ using UnityEngine;
 /// read before the first frame and each played at the first frame whose game time reaches it.
 /// "tap &lt;name&gt;" touches the screen where the named enemy or object stands for one frame, then
 /// lifts; "slide &lt;name&gt;" slides two fingers down across that point; anything else is a click
-/// sent as the menu mode sends it, after which the HUD panels and popups shown are printed (the
-/// commands and the game's events go to the scene's log, the rest to the output).
+/// sent as the menu mode sends it, after which the HUD panels and popups shown are printed, with the
+/// camera's field of view and the ground point at the centre of its view once the camera stands
+/// still, or the menu's screen as the menu mode prints it once the menu is loaded (the commands and the game's events go to the
+/// scene's log, the rest to the output).
 /// </summary>
 public class InGameCommands
 {
@@ -29,6 +31,8 @@ public class InGameCommands
   private bool _printAfterFrame;
   private string _level;
   private WaveManager _waves;
+  private Vector3 _lastCentre;
+  private int _menuFrames;
 
   public InGameCommands(InGameSceneBuilder builder, TextReader input, TextWriter output)
   {
@@ -71,7 +75,7 @@ public class InGameCommands
   }
 
   /// <summary>
-  /// Prints the level when another was loaded, and the HUD after a click.
+  /// Prints the level when another was loaded, and the screen after a click.
   /// </summary>
   public void AfterFrame()
   {
@@ -81,11 +85,26 @@ public class InGameCommands
       _waves = _builder.Waves;
       _builder.Log("level loaded: " + _level);
     }
-    if (_printAfterFrame)
+    CameraController cameraController = CavemenSingleton.CameraControllerInstance;
+    if (_printAfterFrame && _level == MenuSceneBuilder.LevelName)
     {
+      // As the menu mode, once its panels have switched.
+      if (++_menuFrames < MenuMode.FramesPerCommand) return;
+      _menuFrames = 0;
+      _printAfterFrame = false;
+      MenuMode.Print(_builder.MainMenu.Screens, _output);
+    }
+    else if (_printAfterFrame && cameraController != null)
+    {
+      // A camera that travels (the bunker button) is printed where it stops.
+      Vector3 centre = cameraController.GetGroundPointInView();
+      bool still = centre == _lastCentre;
+      _lastCentre = centre;
+      if (!still) return;
       _printAfterFrame = false;
       HUDInGameBFFControl hud = _builder.Hud;
       MenuMode.Print(new UIPanel[] { hud.permanentPanel, hud.bannerTop, hud.pausePanel, hud.weaponPanel, hud.upgradePanel, hud.airSupportPanel, hud.resultScreenPanel }, _output);
+      _output.WriteLine("camera: field of view " + cameraController.camera.fieldOfView + ", centre of view " + centre);
     }
   }
 

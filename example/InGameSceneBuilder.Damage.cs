@@ -260,6 +260,15 @@ public partial class InGameSceneBuilder
     score.multiplier4 = DamageChild(permanent, "Multiplier4").AddComponent<UISprite>();
     score.multiplier5 = DamageChild(permanent, "Multiplier5").AddComponent<UISprite>();
     Hud.scoreHud = score;
+    // The "+N" that pops up by the score and fades, from a pool that the HUD starts.
+    GameObject scoreLabel = Host.Prefab("ScoreLabel");
+    scoreLabel.AddComponent<UILabel>();
+    scoreLabel.AddComponent<TweenAlpha>().to = 0f;
+    scoreLabel.AddComponent<TweenScale>();
+    scoreLabel.AddComponent<TweenPosition>();
+    Hud.scoreLabelsPool = new Pool();
+    Hud.scoreLabelsPool.Prefab = scoreLabel;
+    Hud.scoreTweenStartPositionOffsets = new List<Vector3>() { new Vector3(-40f, -40f, 0f), new Vector3(40f, -40f, 0f) };
 
     GameObject cardEffects = DamageChild(permanent, "CardEffects");
     HUDInGameCardEffectManager cardEffectManager = cardEffects.AddComponent<HUDInGameCardEffectManager>();

@@ -150,6 +150,9 @@ public partial class InGameSceneBuilder
 
   partial void HookLootAndMissionOutput()
   {
+    LootablePowerCardController.OnLootedEvent -= PowerCardLooted;
+    LootablePassiveCardController.OnLootedEvent -= PassiveCardLooted;
+    LootableLongerPowerTokenController.OnClickedEvent -= LongerPowerTokenLooted;
     LootDrops.LootHasDroppedEvent += LootHasDropped;
     LootablePowerCardController.OnLootedEvent += PowerCardLooted;
     LootablePassiveCardController.OnLootedEvent += PassiveCardLooted;
@@ -224,7 +227,7 @@ public partial class InGameSceneBuilder
     }
   }
 
-  private void PointsEarned(int points, Hittable deadObject)
+  private void PointsEarned(int points, int multiplier, Hittable deadObject)
   {
     Log("points: +" + points + " (" + Score.NbPoints + ")");
   }

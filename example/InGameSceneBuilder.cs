@@ -38,6 +38,8 @@ public partial class InGameSceneBuilder
   public CavemenInGameFlow Flow;
   public MenuFlow Menu;
   public TutoManager Tuto;
+  // The menu level that the HUD's exit loads.
+  public MenuSceneBuilder MainMenu;
 
   // Mission tuning: seconds of the rescue countdown, of the TIME victory, enemies per pool.
   public float RescueCountdown = 10f;
@@ -79,8 +81,7 @@ public partial class InGameSceneBuilder
   public void Build()
   {
     UnityEngine.Random.seed = Seed;
-    // The level the HUD's exit loads.
-    MenuSceneBuilder.RegisterLevel();
+    MainMenu = MenuSceneBuilder.RegisterLevel();
     // A scene torn down before its first frame never started its spawn points, zones and wave
     // manager, so their share of the static readiness count is still raised: this scene counts
     // from zero.
@@ -88,6 +89,16 @@ public partial class InGameSceneBuilder
     // Loaded as a level, so that trying the mission again loads it anew.
     Application.RegisterLevel(LevelName, BuildScene);
     Application.LoadLevel(LevelName);
+    Hook();
+  }
+
+  // The scene whose events are printed.
+  private WaveManager _hookedWaves;
+
+  private void Hook()
+  {
+    _hookedWaves = Waves;
+    UnhookFlowOutput();
     HookFlowOutput();
     HookEnemyOutput();
     HookDamageOutput();
@@ -97,6 +108,14 @@ public partial class InGameSceneBuilder
 
   private void BuildScene()
   {
+    // A level loaded anew (the pause panel's try again) is a new run, counted from zero.
+    Paths.Clear();
+    Zones.Clear();
+    SpawnPoints.Clear();
+    CharacterPrefabs.Clear();
+    WavesLaunched = EnemiesSpawned = EnemiesKilled = _lootDrops = 0;
+    SceneReady = MissionFinished = MissionReallyFinished = Victory = false;
+    Outcome = "none";
     ManagersObject = new GameObject("Managers");
     BuildFlow();
     BuildGridAndPaths();
@@ -316,10 +335,12 @@ public partial class InGameSceneBuilder
   private int _lastRescueSecond = -1;
 
   /// <summary>
-  /// Called by the host after each frame: the rescue countdown, second by second.
+  /// Called by the host after each frame: the hooks of a level loaded anew, then the rescue
+  /// countdown, second by second.
   /// </summary>
   public void LogFrame()
   {
+    if (SceneIsLive && Waves != _hookedWaves) Hook();
     if (Waves == null || !Waves.WaitingForRescueTeam)
     {
       _lastRescueSecond = -1;

@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class MenuMode
 {
-  private const int FramesPerCommand = 25;
+  public const int FramesPerCommand = 25;
 
   public static void Run(TextReader input, TextWriter output)
   {

@@ -32,11 +32,14 @@ public class MenuSceneBuilder
   private GameObject _managers;
 
   /// <summary>
-  /// Registers the menu as the level "MainMenu" (so LoadingSceneManager.StartLoadingLevel can load it).
+  /// Registers the menu as the level "MainMenu" (so LoadingSceneManager.StartLoadingLevel can load it);
+  /// the builder returned holds the scene's objects once it is loaded.
   /// </summary>
-  public static void RegisterLevel()
+  public static MenuSceneBuilder RegisterLevel()
   {
-    new MenuSceneBuilder().Register();
+    MenuSceneBuilder menu = new MenuSceneBuilder();
+    menu.Register();
+    return menu;
   }
 
   /// <summary>

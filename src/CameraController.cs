@@ -52,7 +52,7 @@ public class CameraController : MonoBehaviour
   /// <summary>
   /// The point of the ground (y = 0) at the centre of the view.
   /// </summary>
-  private Vector3 GetGroundPointInView()
+  public Vector3 GetGroundPointInView()
   {
     Ray ray = camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.0f));
     return ray.GetPoint(-ray.origin.y / ray.direction.y);

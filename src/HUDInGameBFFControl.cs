@@ -77,6 +77,8 @@ public class HUDInGameBFFControl : MonoBehaviour
         _airSupportMenuPanel = airSupportPanel;
         _relativeHUDSize = RefSpriteForHUDWidth.cachedTransform.localScale.x / ScreenRect.width;
         Valbezo.Game.UserSettings.Instance.GetStoredValue(Valbezo.Game.EEnvDict.Runtime, "ScreenControl", out _screenControl);
+        scoreLabelsPool.Start(scoreHud.scorePoint.transform.parent.gameObject, Pool.DeactivateBasicFunction, Pool.ActivateBasicFunction, Pool.DeactivateBasicFunction);
+        CavemenSingleton.ScoreManagerInstance.PointsHaveBeenEarnedEvent += HandleScoreManagerPointsHaveBeenEarnedEvent;
     }
 
     /// <summary>
@@ -149,6 +151,10 @@ public class HUDInGameBFFControl : MonoBehaviour
         InGameScene.PauseEvent -= OnPause;
         InGameScene.ResumeEvent -= OnResume;
         InGameScene.StartExitInGameSceneEvent -= OnStartExitScene;
+        if (CavemenSingleton.ScoreManagerInstance != null)
+        {
+            CavemenSingleton.ScoreManagerInstance.PointsHaveBeenEarnedEvent -= HandleScoreManagerPointsHaveBeenEarnedEvent;
+        }
         _registeredOnExitScene = false;
     }
 

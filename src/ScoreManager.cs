@@ -13,7 +13,8 @@ public class ScoreManager : MonoBehaviour
   private int _nbPoints;
   private float _missionTime;
 
-  public event Action<int, Hittable> PointsHaveBeenEarnedEvent;
+  // Points, multiplier (nothing multiplies points: always 1) and the dead object.
+  public event Action<int, int, Hittable> PointsHaveBeenEarnedEvent;
 
   public int NbPoints
   {
@@ -80,7 +81,7 @@ public class ScoreManager : MonoBehaviour
     _nbPoints += points;
     if (PointsHaveBeenEarnedEvent != null)
     {
-      PointsHaveBeenEarnedEvent(points, character);
+      PointsHaveBeenEarnedEvent(points, 1, character);
     }
   }
 

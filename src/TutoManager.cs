@@ -14,12 +14,15 @@ public class TutoManager : MonoBehaviour
     get { return _instance; }
   }
 
-  // The player has switched the tutorial hints off.
-  private static bool _tutoDeactivated;
+  // The tutorial is over once its mission has been won, as kept in the user's profile.
   public static bool TutoDeactivated
   {
-    get { return _tutoDeactivated; }
-    set { _tutoDeactivated = value; }
+    get
+    {
+      bool tutoHasEnded = false;
+      UserSettings.Instance.GetStoredValue(EEnvDict.UserProfile, "TutorialEnded", out tutoHasEnded);
+      return tutoHasEnded;
+    }
   }
 
   private static bool _hasUpgradedRifle;

@@ -90,11 +90,15 @@ public class HudTests : IDisposable
     Click(_scene.PauseButton);
     Click(_scene.TryAgainButton);
     Host.Frame();
+    _scene.LogFrame();
 
     Assert.Equal(tries + 1, Analytics.instance.LoggedEvents.FindAll(delegate(KeyValuePair<string, Dictionary<string, string>> e) { return e.Key == "gameplayQuitGame"; }).Count);
     Assert.Equal(InGameSceneBuilder.LevelName, Application.loadedLevelName);
     Assert.True(CavemenSingleton.Hut != null && CavemenSingleton.Hut != firstHut);
     Assert.False(InGameScene.Paused);
+    // The run's output follows the new scene, counted from zero.
+    Assert.True(Host.RunUntil(delegate { return _scene.WavesLaunched > 0; }, 5f));
+    Assert.Equal(3, _scene.SpawnPoints.Count);
   }
 
   [Fact]
@@ -155,26 +159,26 @@ public class HudTests : IDisposable
   }
 
   [Fact]
-  public void InTheTutorialTheWeaponMenuWaitsForTheRifleUpgrade()
+  public void TheWeaponMenuStaysLockedUntilTheTutorialIsOver()
   {
     Host.Run(0.1f);
-    TutoManager.TutoDeactivated = false;
-    TutoManager.HasUpgradedRifle = false;
 
     Click(_scene.WeaponMenuButton);
     Assert.False(_scene.Hud.weaponPanel.gameObject.activeSelf);
 
-    TutoManager.HasUpgradedRifle = true;
-    try
-    {
-      Click(_scene.WeaponMenuButton);
-    }
-    finally
-    {
-      TutoManager.HasUpgradedRifle = false;
-    }
+    Valbezo.Game.UserSettings.Instance.SetStoredValue(Valbezo.Game.EEnvDict.UserProfile, "TutorialEnded", true);
+    Click(_scene.WeaponMenuButton);
     Assert.True(_scene.Hud.weaponPanel.gameObject.activeSelf);
     Assert.True(InGameScene.Paused);
+  }
+
+  [Fact]
+  public void AKillSetsTheScoreLabelToTheTotalAndPopsUpItsPoints()
+  {
+    Assert.True(Host.RunUntil(delegate { return _scene.Score.NbPoints > 0; }, 30f));
+
+    Assert.Equal(_scene.Score.NbPoints.ToString(), _scene.Hud.scoreHud.scorePoint.text);
+    Assert.Contains(_scene.Hud.scoreLabelsPool.ActiveInstances, delegate(GameObject label) { return label.activeSelf && label.GetComponent<UILabel>().text.StartsWith("+"); });
   }
 
   [Fact]
