@@ -11,8 +11,8 @@ using UnityEngine;
 /// lifts; "slide &lt;name&gt;" slides two fingers down across that point; anything else is a click
 /// sent as the menu mode sends it, after which the HUD panels and popups shown are printed, with the
 /// camera's field of view and the ground point at the centre of its view once the camera stands
-/// still, or the menu's screen as the menu mode prints it once the menu is loaded (the commands and the game's events go to the
-/// scene's log, the rest to the output).
+/// still, or the menu's screen as the menu mode prints it once the menu is loaded (the commands and
+/// the game's events go to the scene's log, the rest to the output).
 /// </summary>
 public class InGameCommands
 {

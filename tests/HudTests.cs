@@ -152,8 +152,7 @@ public class HudTests : IDisposable
 
     Click(_scene.BunkerButton);
     Host.Run(3f);
-    Ray ray = _scene.Camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
-    Vector3 center = ray.origin - ray.direction * (ray.origin.y / ray.direction.y);
+    Vector3 center = CavemenSingleton.CameraControllerInstance.GetGroundPointInView();
     Assert.Equal(_scene.Bunker.transform.position.x, center.x, 1);
     Assert.Equal(_scene.Bunker.transform.position.z, center.z, 1);
   }
