@@ -360,13 +360,12 @@ public class Character : Hittable
 	List<GameObject> _remainingOnomatopoeiaList;
 	
 	/// <summary>
-	/// Picks from the remaining pool so a playing effect is not picked again. It returns early only
-	/// when the serialized list is empty; if every effect is still playing, the remaining list is
-	/// empty and indexing it throws.
+	/// Picks from the remaining pool so a playing effect is not picked again; while every effect is
+	/// still playing, none is played.
 	/// </summary>
 	void PlayAnOnomatopoeia()
 	{
-		if (_onomatopoeiaList.Count == 0)
+		if (_onomatopoeiaList.Count == 0 || _remainingOnomatopoeiaList.Count == 0)
 			return;
 		
 		int randomOnnomatopoeia = UnityEngine.Random.Range(0, _remainingOnomatopoeiaList.Count);

@@ -68,6 +68,9 @@ public class CharacterControllerFrozen : AbstractCharacterController
 	{
 		if (_oldMaterial != null)
 			_rendererToReplaceMaterial.material = _oldMaterial;
+
+		if (_iceblockObject != null)
+			_iceblockObject.SetActive(false);
 	}
 	
 	[SerializeField]

@@ -14,6 +14,7 @@ public class CharacterIceHitFeedback : AbstractCharacterHitFeedback
     [SerializeField]
     private Renderer _enemyRenderer;
     private Material _enemyIceMaterial;
+    private Color _enemyDefaultColor = Color.white;
 
     [SerializeField]
     private float _hitMaterialAlpha      = 0.4f;
@@ -81,6 +82,7 @@ public class CharacterIceHitFeedback : AbstractCharacterHitFeedback
             // Taking materials[0] gives this renderer its own material instance, so the tint
             // reaches only this character.
             _enemyIceMaterial = _enemyRenderer.materials[ 0];
+            _enemyDefaultColor = _enemyIceMaterial.GetColor( "_Color");
         }
 	}
 
@@ -94,6 +96,8 @@ public class CharacterIceHitFeedback : AbstractCharacterHitFeedback
 
     public override void Hit()
     {
+        // A running effect gives its cover back before the new one is taken.
+        Stop();
         InitIce();
 
         _inEffect           = true;
@@ -117,6 +121,7 @@ public class CharacterIceHitFeedback : AbstractCharacterHitFeedback
             _inEffect       = false;
 
             FinishIce();
+            if( _enemyIceMaterial != null ) { _enemyIceMaterial.SetColor( "_Color", _enemyDefaultColor); }
         }
     }
 

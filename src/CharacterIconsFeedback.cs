@@ -85,10 +85,10 @@ public class CharacterIconsFeedback : MonoBehaviour
 
     public void DeactivateSlowFeedback()
     {
-        _forestIcone.SetActive( false);
-        _desertIcone.SetActive( false);
-        // Reapplies the terrain icon, but only if the terrain has changed since it was last
-        // printed.
+        // Puts back the icon of the terrain last printed, then prints the terrain anew if it has
+        // changed since.
+        _forestIcone.SetActive( _prevTerrainType == TerrainType.eForest);
+        _desertIcone.SetActive( _prevTerrainType == TerrainType.eDesert);
         PrintTerrainFeedback();
     }
 

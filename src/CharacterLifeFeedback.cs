@@ -38,9 +38,10 @@ public class CharacterLifeFeedback : MonoBehaviour
     public void LifeHasChanged( float LifeRatio)
     {
         // Thresholds must be in ascending order: the first one at or above the ratio wins. With
-        // thresholds 0.3, 0.6 and 1, a ratio of 0.5 picks index 1. If no threshold matches, the
-        // index is -1.
+        // thresholds 0.3, 0.6 and 1, a ratio of 0.5 picks index 1. A ratio above them all takes
+        // the last one.
         int index                   = _lifeRatioList.FindIndex(( x) => { return LifeRatio <= x; } );
+        if( index < 0 ) { index = _lifeRatioList.Count - 1; }
         ChangeTexture( index);
     }
 }

@@ -115,12 +115,12 @@ public class CharacterOrientation : MonoBehaviour
         dirVector.Normalize();
 
         float yAxisDot          = Vector3.Dot( dirVector, referenceVector);
+        float xAxisDot          = Vector3.Dot( dirVector, xAxisVector);
 
         const float epsilon    = 0.01f;
 
-        // The near-vertical branch's result is always overwritten by the diagonal choice below,
-        // which receives the same direction.
-        if( Mathf.Abs( yAxisDot) < epsilon  )
+        // A direction with almost no X component faces straight up or down.
+        if( Mathf.Abs( xAxisDot) < epsilon  )
         {
             if( yAxisDot > 0.0f )
             {
@@ -131,12 +131,8 @@ public class CharacterOrientation : MonoBehaviour
                 SetOrientation( Orientation.Bottom);
             }
         }
-
-        float xAxisDot          = Vector3.Dot( dirVector, xAxisVector);
-
-        if( yAxisDot > 0 )
+        else if( yAxisDot > 0 )
         {
-            // A direction with a zero X component counts as left.
             if( xAxisDot > 0 )
             {
                 SetOrientation( Orientation.TopRight);

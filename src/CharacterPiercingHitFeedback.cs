@@ -62,6 +62,12 @@ public class CharacterPiercingHitFeedback : AbstractCharacterHitFeedback
 		_effectMaterial = new Material( _effectMaterialPrefab);
 	}
 
+	void OnDestroy()
+	{
+		// The instance made in Awake is this character's own, released with it.
+		Destroy( _effectMaterial);
+	}
+
     void Start()
     {
         if( _characterRenderer != null )

@@ -169,13 +169,18 @@ public class GeometryLifeController : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills both bars to max HP. Requires _hittableObject to be set, or it throws.
+    /// Fills both bars to max HP (the damage bar only where there is one). Requires
+    /// _hittableObject to be set, or it throws.
     /// </summary>
     public void ResetLifeBar()
     {
         _maxHp = _hittableObject.hitPointProperties.maxHitPoint;
         _currentHp = _maxHp;
-        UpdateDegatsBar();
+        _prevHp = _maxHp;
+        if (_degatsBarRenderer != null)
+        {
+            UpdateDegatsBar();
+        }
         UpdateLifeBar();
     }
 }

@@ -60,6 +60,9 @@ public class HexagonalPath : MonoBehaviour
         Vector3 pathExtremityPosition = oCellsPath[oCellsPath.Count - 1].transform.position;
         foreach (var destCell in oDestCellsPath)
         {
+            // A destination outside the grid has no cell, and no marker.
+            if (destCell == null)
+                continue;
             Vector3 cellPosition = destCell.transform.position;
             Vector3 pointBetweenPositions = (pathExtremityPosition + cellPosition) / 2.0f;
             InstantiatePrefab(_pathSmallPointPrefab, pointBetweenPositions);

@@ -36,6 +36,7 @@ public class HitProperties
             {
                 foreach( ParticleSystem particle in _particlesToLaunch )
                 {
+                    if( particle == null ) { Debug.LogWarning( "[Char] ParticlesToLaunch is undefined ! " + ToString()); continue; }
                     particle.Stop();
                 }
             }
@@ -51,6 +52,7 @@ public class HitProperties
             {
                 foreach( ParticleSystem particle in _particlesToLaunch )
                 {
+                    if( particle == null ) { Debug.LogWarning( "[Char] ParticlesToLaunch is undefined ! " + ToString()); continue; }
                     particle.Play();
                 }
             }

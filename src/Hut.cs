@@ -264,7 +264,7 @@ public class Hut : Hittable
     bool _blinkFinished = false;
     GameplayTimer _blinkTimer;
     int _foodRegenPassiveCount;
-    bool _shouldDisplayFeedbackPassive = false;
+    int _heldFeedbackPassiveCount = 0;
 
     [SerializeField]
     private SimpleFx _humanMeleeAttack;
@@ -282,8 +282,8 @@ public class Hut : Hittable
     public static event System.Action OnHutHasBeenHit;
     private void PlayAnOnomatopoeia()
     {
-        // No onomatopoeia setup, we don't try playing
-        if (_onomatopoeiaList.Count == 0)
+        // No onomatopoeia setup, or all of them still playing, we don't try playing
+        if (_onomatopoeiaList.Count == 0 || _remainingOnomatopoeiaList.Count == 0)
         {
             return;
         }
@@ -329,9 +329,6 @@ public class Hut : Hittable
 
     private bool UpdateOnomatopoeia(OnomatopoeiaEffect effect)
     {
-        // The timer is never reset between phases, so the idle phase ends once the total time
-        // since start reaches _idleDuration; with both at 0.3 s the idle phase starts at about 0.3
-        // s and ends in the following frame.
         effect.Timer += Time.deltaTime;
 
         if (effect.State == OnomatopoeiaEffect.OnomatopoeiaState.Scaling)
@@ -350,6 +347,7 @@ public class Hut : Hittable
                 // Snapped to 1 because the curve's last key may not be exactly 1.
                 newScale = Vector3.one;                                                         // Once we reach idle, the sprite should have a scale of 1.0f
                 effect.State = OnomatopoeiaEffect.OnomatopoeiaState.Idle;
+                effect.Timer = 0.0f;                                                            // The idle phase lasts its own duration
             }
 
             effect.Sprite.transform.localScale = newScale;
@@ -388,11 +386,11 @@ public class Hut : Hittable
         {
             _timerImpact.Update();
         }
-        // A passive regen activation is held until the card effect HUD exists and is enabled, and
-        // only then is the feedback started.
-        if (_shouldDisplayFeedbackPassive && CavemenSingleton.HUDInGameCardEffectManager != null && CavemenSingleton.HUDInGameCardEffectManager.enabled)
+        // Passive regen activations are held until the card effect HUD exists and is enabled, and
+        // only then is the feedback started, once for each.
+        while (_heldFeedbackPassiveCount > 0 && CavemenSingleton.HUDInGameCardEffectManager != null && CavemenSingleton.HUDInGameCardEffectManager.enabled)
         {
-            _shouldDisplayFeedbackPassive = false;
+            _heldFeedbackPassiveCount--;
             StartFoodRegenFeedback();
         }
 
@@ -498,7 +496,7 @@ public class Hut : Hittable
 
     private void ShouldDisplayFeedbackPassive()
     {
-        _shouldDisplayFeedbackPassive = true;
+        _heldFeedbackPassiveCount++;
     }
 
     private void StartFoodRegenFeedback()
@@ -514,8 +512,12 @@ public class Hut : Hittable
 
     void StopFoodRegenFeedback()
     {
-        // A deactivation without a matching start can push the count below 0, so later starts
-        // would not restart the effect.
+        // A deactivation whose activation is still held only cancels it.
+        if (_heldFeedbackPassiveCount > 0)
+        {
+            _heldFeedbackPassiveCount--;
+            return;
+        }
         _foodRegenPassiveCount--;
         if (_foodRegenPassiveCount == 0 && _foodRegenFeedback != null)
         {

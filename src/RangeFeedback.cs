@@ -102,9 +102,8 @@ public class RangeFeedback : MonoBehaviour
             return;
         }
 
-        // The blink lasts until the curve's last key, so the curve needs at least one key or this
-        // index is -1.
-        _blinkingDuration = _blinkingCurve[_blinkingCurve.length - 1].time;
+        // The blink lasts until the curve's last key; a curve with no key gives no blink time.
+        _blinkingDuration = _blinkingCurve.length > 0 ? _blinkingCurve[_blinkingCurve.length - 1].time : 0.0f;
         _blinkingInverseDuration = 1.0f / _blinkingDuration;
         float range = StaticGameData.ranges[(int)_eRange].RangeDistance;
 
@@ -207,18 +206,17 @@ public class RangeFeedback : MonoBehaviour
     {
         if (_blinking && !InGameScene.Paused)
         {
-            // Time is scaled by the inverse duration, yet the stop test and the curve sample use
-            // curve time, so the blink takes duration² seconds; with a duration of 1 the two
-            // agree.
+            // Time is scaled by the inverse duration, so it runs from 0 to 1 over the blink, and
+            // the curve is sampled back in its own time.
             _blinkingTime += Time.deltaTime * _blinkingInverseDuration;
 
-            if (_blinkingTime >= _blinkingDuration)
+            if (_blinkingTime >= 1.0f)
             {
-                _blinkingTime = _blinkingDuration;
+                _blinkingTime = 1.0f;
                 _blinking = false;
             }
 
-            float ratio = _blinkingCurve.Evaluate(_blinkingTime);
+            float ratio = _blinkingCurve.Evaluate(_blinkingTime * _blinkingDuration);
             SetColor(ratio);
         }
     }
@@ -229,8 +227,9 @@ public class RangeFeedback : MonoBehaviour
     }
     public void BlinkFeedback()
     {
-        // Without a prefab Start never created the shared material, so SetColor would fail here.
-        if (_dotPrefab == null)
+        // Without a prefab or a terrain Start never created the shared material, so SetColor would
+        // fail here.
+        if (_dotPrefab == null || _sharedMaterial == null)
         {
             Debug.LogError("No Dot, Unable to blink!");
             return;

@@ -72,8 +72,14 @@ public class DamageTests : IDisposable
     Host.Run(0.2f);
     Assert.Equal(Color.white, renderer.material.color);
 
-    // Leaving the game flow puts the life bar back to full.
+    // Leaving the game flow puts the life bar back to full, also a life bar with no damage bar.
     CavemenSingleton.InGameFlow.SetInGameFlowState(CavemenInGameFlow.E_INGAME_STATE.DISABLED);
+    Assert.Equal(1f, hpBar.localScale.x, 3);
+    GeometryLifeController life = hut.GetComponent<GeometryLifeController>();
+    life._degatsBarRenderer = null;
+    life._degatsBarTransform = null;
+    hpBar.localScale = Vector3.zero;
+    life.ResetLifeBar();
     Assert.Equal(1f, hpBar.localScale.x, 3);
   }
 
@@ -116,6 +122,26 @@ public class DamageTests : IDisposable
     regenObject.SetActive(false);
     Assert.False(feedback.Playing);
     Assert.False(icon.activeSelf);
+
+    // Two regenerations starting before the card effect HUD is ready: the feedback ends with the
+    // second, and plays again with the next one.
+    GameObject secondObject = new GameObject("FoodRegen2");
+    secondObject.AddComponent<PassiveFoodRegenController>();
+    CavemenSingleton.HUDInGameCardEffectManager.enabled = false;
+    regenObject.SetActive(true);
+    secondObject.SetActive(true);
+    Host.Frame();
+    Assert.False(feedback.Playing);
+    CavemenSingleton.HUDInGameCardEffectManager.enabled = true;
+    Host.Frame();
+    Assert.True(feedback.Playing);
+    regenObject.SetActive(false);
+    Assert.True(feedback.Playing);
+    secondObject.SetActive(false);
+    Assert.False(feedback.Playing);
+    regenObject.SetActive(true);
+    Host.Frame();
+    Assert.True(feedback.Playing);
   }
 
   [Fact]

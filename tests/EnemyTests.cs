@@ -243,5 +243,77 @@ public class EnemyTests : IDisposable
     Assert.Equal(typeof(CharacterControllerWaitNextTurn), ch.controller.GetCurrentControllerType());
     Assert.Equal(turns + 1, _turns);
     Assert.False(desertIcon.activeSelf);
+
+    // Once on a forest cell, a pause shows the slow-down and the resume puts the forest icon back.
+    GameObject forestIcon = (GameObject)Host.Get(ch.GetComponent<CharacterIconsFeedback>(), "_forestIcone");
+    Assert.True(Host.RunUntil(delegate() { return forestIcon.activeSelf; }, 10f));
+    _scene.Flow.Pause();
+    Host.Frame();
+    Assert.False(forestIcon.activeSelf);
+    _scene.Flow.Resume();
+    Host.Frame();
+    Assert.True(forestIcon.activeSelf);
+    Assert.False(desertIcon.activeSelf);
+  }
+
+  [Fact]
+  public void AFrozenEnemyThawsBackToItsControllerWithoutItsIceBlock()
+  {
+    Character ch = Send(Character.ECharacterType.E_BASIC_FIGHTER, 0);
+    GameObject iceBlock = new GameObject("IceBlock");
+    iceBlock.transform.parent = ch.transform;
+    iceBlock.SetActive(false);
+    CharacterControllerFrozen frozen = ch.GetComponent<CharacterControllerFrozen>();
+    Host.Set(frozen, "_iceblockObject", iceBlock);
+    frozen.TypeOfPreviousController = typeof(CharacterControllerWaitNextTurn);
+
+    ch.controller.SetNextController<CharacterControllerFrozen>();
+    Assert.True(iceBlock.activeSelf);
+    Host.Run(1.1f);
+    Assert.Equal(typeof(CharacterControllerWaitNextTurn), ch.controller.GetCurrentControllerType());
+    Assert.False(iceBlock.activeSelf);
+  }
+
+  [Fact]
+  public void AnEnemysHitFeedbacksGiveBackTheirCoversAndColourAndWaitForAFreeWord()
+  {
+    Character ch = Send(Character.ECharacterType.E_BASIC_FIGHTER, 0);
+    CharacterIceHitFeedback ice = ch.GetComponent<CharacterIceHitFeedback>();
+    Material material = ((Renderer)Host.Get(ice, "_enemyRenderer")).materials[0];
+    Color colour = material.GetColor("_Color");
+
+    // A second ice hit while the first cover is on: both covers go back once the effect ends.
+    ice.Hit();
+    MeshRenderer firstCover = (MeshRenderer)Host.Get(ice, "_iceCover");
+    Assert.Equal(_scene.Powers.FrozenColor, material.GetColor("_Color"));
+    Host.Run(0.2f);
+    ice.Hit();
+    Host.Run(0.6f);
+    Assert.False(firstCover.gameObject.activeSelf);
+    Assert.False(((MeshRenderer)Host.Get(ice, "_iceCover")).gameObject.activeSelf);
+    Assert.Equal(colour, material.GetColor("_Color"));
+
+    // Both of its words are playing: a third one asked for, as the engine sends it, plays nothing.
+    System.Reflection.MethodInfo playAWord = typeof(Character).GetMethod("PlayAnOnomatopoeia", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+    playAWord.Invoke(ch, null);
+    playAWord.Invoke(ch, null);
+    playAWord.Invoke(ch, null);
+    Assert.Empty((List<GameObject>)Host.Get(ch, "_remainingOnomatopoeiaList"));
+  }
+
+  [Fact]
+  public void APathMarksItsCellsAndTheDestinationsThatLieOnTheGrid()
+  {
+    HexagonalPath path = _scene.Paths[0];
+    List<GameObject> markers = (List<GameObject>)Host.Get(path, "_pathPointsInstance");
+    // A start, then a small and a big point for each further cell, then two for each destination.
+    Assert.Equal(1 + 2 * (path.oCellsPath.Count - 1) + 2 * path.oDestCellsPath.Count, markers.Count);
+
+    path.DestroyGraphicRepresentation();
+    path.GetComponent<DestinationPathArray>().points.Add(new Vector3(500f, 0f, 500f));
+    path.RebuildSpline();
+    Assert.Null(path.oDestCellsPath[path.oDestCellsPath.Count - 1]);
+    path.CreateGraphicRepresentation();
+    Assert.Equal(1 + 2 * (path.oCellsPath.Count - 1) + 2 * (path.oDestCellsPath.Count - 1), markers.Count);
   }
 }

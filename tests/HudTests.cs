@@ -195,6 +195,8 @@ public class HudTests : IDisposable
   [Fact]
   public void TheRangeRingsLieAroundTheBunkerAtTheirDistances()
   {
+    RangeFeedback longRange = RangeFeedback.GetInstance(RangeData.ERange.E_RANGE_LONG);
+    Host.Set(longRange, "_blinkingCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f), new Keyframe(2f, 0f)));
     Host.Run(0.1f);
 
     RangeFeedback shortRange = RangeFeedback.GetInstance(RangeData.ERange.E_RANGE_SHORT);
@@ -211,6 +213,15 @@ public class HudTests : IDisposable
 
     shortRange.Activated = false;
     Assert.False(ring.activeSelf);
+
+    // A blink follows its curve over the curve's own time: at its top after 1 s of 2, over at 2 s.
+    Material dots = (Material)Host.Get(longRange, "_sharedMaterial");
+    longRange.BlinkFeedback();
+    Host.Run(1f);
+    Assert.Equal((Color)Host.Get(longRange, "_maxblinkingColor"), dots.GetColor("_TintColor"));
+    Host.Run(1.1f);
+    Assert.False((bool)Host.Get(longRange, "_blinking"));
+    Assert.Equal((Color)Host.Get(longRange, "_unblinkingColor"), dots.GetColor("_TintColor"));
   }
 
   [Fact]
