@@ -43,6 +43,7 @@ public class CollectCoinsMission : Mission, IUpdatable
     {
         base.Init();
         _collectCount = 0;
+        _timerStarted = false;
 
         // The timer exists only when UseDuration is set, so every use of _timer is guarded by
         // UseDuration or a null check.

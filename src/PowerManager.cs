@@ -205,10 +205,17 @@ public class PowerManager : MonoBehaviour
 			fxInstance = fxPool.GetInstance();
 		}
 		GameObject go = meshPool.GetInstance();
-		// If the mesh pool is exhausted, any fx instance already taken is not returned to its pool
-		// here.
+		// If either pool is exhausted, the instance already taken from the other goes back to it.
 		if (go == null || (fxInstance == null && projectileType != PowerCard.EProjectileType.CLUB))
 		{
+			if (fxInstance != null)
+			{
+				fxPool.DisposeInstance(fxInstance);
+			}
+			if (go != null)
+			{
+				meshPool.DisposeInstance(go);
+			}
 			return null;
 		}
 		if (projectileType != PowerCard.EProjectileType.CLUB)

@@ -250,9 +250,8 @@ public class StatsManager : MonoBehaviour
 
     private void EndMission(bool bVictory, WaveManager.EDifficulty difficulty)
     {
-        // The same event name is logged for both victory and defeat; bVictory and difficulty are
-        // not sent.
-        Analytics.instance.LogEvent("gameplayLoseGame", EndGameInfo());
+        // A victory and a defeat are logged under their own event names; difficulty is not sent.
+        Analytics.instance.LogEvent(bVictory ? "gameplayWinGame" : "gameplayLoseGame", EndGameInfo());
     }
 
     private void OnGetMoreGamesClicked()

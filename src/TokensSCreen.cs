@@ -11,9 +11,10 @@ public class TokensScreen : ShopItemCavemenScreen {
 
     protected override void ExtraRefresh(Valbezo.GameItem gameItem, int oldCount, int newCount)
     {
-        // Removes the changed entry before the list is rebuilt so it is not added twice.
-        if (_listItemCurrentPower.Contains(Valbezo.Shop.Instance.GetShopEntry(gameItem.Name)))
-            _listItemCurrentPower.Remove(Valbezo.Shop.Instance.GetShopEntry(gameItem.Name));
+        // Drops every entry shown, with its subscription, before the list is rebuilt so none is
+        // added twice.
+        ExtraOnExit();
+        _listItemCurrentPower.Clear();
 
         // Unsubscribed first; the loop below subscribes again only for entries still displayed,
         // keeping one subscription each.

@@ -498,13 +498,13 @@ public class WaveManager : MonoBehaviour
       _previousFrameTime = deltaTime;
     }
 
-    // The rescue and freeze timers only tick in continue mode, and they tick even when the wave
-    // update below is skipped.
+    // The rescue timer only ticks in continue mode, and the freeze timer, started by the continue
+    // that ends it, ticks after it. Both tick even when the wave update below is skipped.
     if (CavemenSingleton.InGameFlow.InContinueMode)
     {
-      _freezeAfterContinue.Update();
       _rescueTeamTimer.Update();
     }
+    _freezeAfterContinue.Update();
 
 
     // Everything above this point runs every frame. Below it, waves only advance while in game and
@@ -711,6 +711,8 @@ public class WaveManager : MonoBehaviour
     // the continue.
     _rescueTeamTimer.Stop();
     _rescueTeamTimer.timerEndedEvent -= new GameplayTimer.TimerEndedHandler(HandleRescueTeamEndTimer);
+    _freezeAfterContinue.timerEndedEvent += new GameplayTimer.TimerEndedHandler(ContinueFreezeHasEnded);
+    _freezeAfterContinue.StartTimer();
 
     CavemenSingleton.ContinueDeckInstance.HandleContinueDeck();
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Valbezo;
 using Valbezo.Game;
@@ -165,6 +166,18 @@ public class MenuTests : IDisposable
     Click("BackButton");
     Shop.Instance.GetGameItem("PowerUpgrade_Fire_2").Give(1);
     Assert.Equal("Fire, level 2", offer.transform.Find("Title").GetComponent<UILabel>().text);
+  }
+
+  [Fact]
+  public void TheTokensOfferFollowsEachOfTwoShownEntriesOnce()
+  {
+    // Owning level 2 without level 1 shows levels 1 and 3 together.
+    Shop.Instance.GetGameItem("PowerUpgrade_Fire_2").Give(1);
+    Click("TokensButton");
+    Shop.Instance.GetGameItem("PowerUpgrade_Fire_1").Give(1);
+    FieldInfo handlers = typeof(GameItem).GetField("OwnedCountHasChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+    Delegate level3 = (Delegate)handlers.GetValue(Shop.Instance.GetGameItem("PowerUpgrade_Fire_3"));
+    Assert.Single(level3.GetInvocationList());
   }
 
   [Fact]

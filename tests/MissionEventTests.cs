@@ -137,6 +137,12 @@ public class MissionEventTests : IDisposable
     Coins(10);
     Assert.True(coins.Succeeded);
     Assert.Contains("Coins30", _succeeded);
+
+    // Started again, the mission opens a new window with its next coin.
+    coins.Init();
+    Coins(20);
+    Host.Run(60.1f);
+    Assert.Equal(0, coins.CollectCount);
   }
 
   [Fact]

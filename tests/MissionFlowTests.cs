@@ -140,12 +140,18 @@ public class MissionFlowTests : IDisposable
     KillTheHut();
     Host.Frame();
     Assert.False(CavemenSingleton.Hut.IsAlive);
+    bool freezeEnded = false;
+    WaveManager.ContinueHasBeenUsed freezeEnd = delegate() { freezeEnded = true; };
+    WaveManager.ContinueHasBeenUsedAndFreezeDelayHavePassedEvent += freezeEnd;
     _scene.Waves.Continue();
 
     Assert.Equal(cards + 2, CavemenSingleton.DeckManager.PowerCards.Count);
     Assert.Equal(2, _scene.Waves.NbContinueshasNeeded);
     Assert.True(_scene.Flow.InGame);
     Assert.True(Host.RunUntil(delegate() { return CavemenSingleton.Hut.IsAlive; }, 20f));
+    // The freeze after the continue has ended by then.
+    WaveManager.ContinueHasBeenUsedAndFreezeDelayHavePassedEvent -= freezeEnd;
+    Assert.True(freezeEnded);
     // The hut comes back once the camera has slid to look at it.
     Ray ray = _scene.Camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
     Assert.True((ray.GetPoint(-ray.origin.y / ray.direction.y) - CavemenSingleton.Hut.transform.position).magnitude < 0.01f);

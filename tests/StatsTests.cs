@@ -111,11 +111,11 @@ public class StatsTests : IDisposable
     _scene.Output = null;
     _scene.EasyMissionSeconds = 30;
     _scene.Build();
-    int ends = Logged("gameplayLoseGame");
+    int ends = Logged("gameplayWinGame");
     Assert.True(Host.RunUntil(delegate() { return _scene.MissionFinished; }, 40f));
     Assert.True(_scene.Victory);
     // Once, whatever scenes ran before in this process.
-    Assert.Equal(ends + 1, Logged("gameplayLoseGame"));
+    Assert.Equal(ends + 1, Logged("gameplayWinGame"));
     int kills = _scene.EnemiesKilled;
     int points = _scene.Score.NbPoints;
     int seconds = (int)_scene.Score.MissionTime;
