@@ -9,7 +9,7 @@ public class AutomaticDefence : MonoBehaviour
         CavemenSingleton.AutomaticDefence = this;
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         CavemenSingleton.AutomaticDefence = null;
     }

@@ -125,11 +125,10 @@ public class DoubleSlideDownGesture : Gesture
 	{
 		_endPointGesture = GetCurrentGesturePosition();
 
-		// The end-point check runs even without moves; _gestureCount would then be zero when
-		// averaging.
+		// The end-point check runs even without moves; the end point then stands for the mean.
 		if (!IsGestureFailed && CheckGesture())
 		{
-			_midPointGesture /= _gestureCount;
+			_midPointGesture = _gestureCount > 0 ? _midPointGesture / _gestureCount : _endPointGesture;
 			if( _deck.GetSelectedPower() != null)
 			{	
 				_deck.GetSelectedPower().StartRain(PowerController.EPowerType.E_GLOBAL, _midPointGesture, _radius, _durationRain, _nbBulletRain);

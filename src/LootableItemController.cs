@@ -290,6 +290,9 @@ public abstract class LootableItemController<T> : ILootableItemController where 
         }
 
         PlayAnimFromFxManager(_disappearFxPrefab, ref _disappearAnim, WrapMode.Once, LastFxHasEnded, "_disappearAnim");
+        // With no disappear animation to wait for, the item ends at once.
+        if (_disappearAnim == null || !_animAndCallbackToDo.ContainsKey(_disappearAnim))
+            LastFxHasEnded();
     }
 
     /// <summary>
@@ -305,15 +308,15 @@ public abstract class LootableItemController<T> : ILootableItemController where 
     }
 
     /// <summary>
-    /// _lastFxEnded stays false only if the loot FX started. With no loot FX and no code FX
-    /// pending, End is reached right away.
+    /// _lastFxEnded stays false only if the loot FX started and the disappear animation waits to
+    /// end. Otherwise, with no code FX pending, End is reached right away.
     /// </summary>
     private void ToBeeingLooted()
     {
         _currentState = ItemState.BeeingLooted;
         _lastFxEnded = true;
         PlayAnimFromFxManager(_disappearFxPrefab, ref _disappearAnim, WrapMode.Once, LastFxHasEnded, "_disappearAnim");
-        if (StartFxFromFxManager(_lootFxPrefab, _lootFx, null))
+        if (StartFxFromFxManager(_lootFxPrefab, _lootFx, null) && _disappearAnim != null && _animAndCallbackToDo.ContainsKey(_disappearAnim))
         {
             _lastFxEnded = false;
         }

@@ -74,8 +74,6 @@ public class LootablePowerCardController : LootableItemController<PowerCard>
         if (_currentState == ItemState.Disappear || _currentState == ItemState.BeeingLooted)
             return;
 
-        _glowTimer += Time.deltaTime;
-
         if (_glowRenderer != null)
         {
             _glowTimer += Time.deltaTime;
@@ -138,9 +136,7 @@ public class LootablePowerCardController : LootableItemController<PowerCard>
     {
         if (_lastCardLooted)
         {
-            var modifiedTransform = transform;
-            modifiedTransform.position = new Vector3(transform.position.x, transform.position.y + 0.5f * _iteratorMissions, transform.position.z);
-            CavemenSingleton.AnimatedTextManager.WriteText(progress + " / " + mission.CollectCardsProperties.NbCard, "MissionProgressFeedback", modifiedTransform);
+            CavemenSingleton.AnimatedTextManager.WriteText(progress + " / " + mission.CollectCardsProperties.NbCard, "MissionProgressFeedback", transform, new Vector3(0f, 0.5f * _iteratorMissions, 0f));
             _iteratorMissions++;
         }
     }

@@ -77,9 +77,7 @@ public class LootableStoneCoinsTokenController : LootableItemController<StoneCoi
     {
         if (_lastTokenLooted)
         {
-            var modifiedTransform = transform;
-            modifiedTransform.position = new Vector3(transform.position.x, transform.position.y + 0.5f * _iteratorMissions, transform.position.z);
-            CavemenSingleton.AnimatedTextManager.WriteText(progress + " / " + mission.CollectCoinsProperties.NbCoins, "MissionProgressFeedback", modifiedTransform);
+            CavemenSingleton.AnimatedTextManager.WriteText(progress + " / " + mission.CollectCoinsProperties.NbCoins, "MissionProgressFeedback", transform, new Vector3(0f, 0.5f * _iteratorMissions, 0f));
             _iteratorMissions++;
         }
     }

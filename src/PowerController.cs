@@ -434,8 +434,7 @@ public class PowerController : LootItemController
         bool oneOrMoreStarted = true;
 
         GridCell cell = null;
-        // E_LOCAL gets no cell here, so it always returns false, but the rain-end subscription is
-        // still added.
+        // E_LOCAL gets no cell here, so it always returns false and adds no rain-end subscription.
         if (type == EPowerType.E_AREA)
         {
             cell = _grid.GetCellFromScreenCoordinates(touchScreenPosition);
@@ -454,9 +453,12 @@ public class PowerController : LootItemController
             oneOrMoreStarted = false;
         }
 
-        // Subscribes even when no rain started.
-        CavemenSingleton.ProjectilesRainManager.RainHasEnded += RainHasEnded;
-        _hasSubscribeRainEnd = true;
+        // Subscribes only when a rain started.
+        if (oneOrMoreStarted)
+        {
+            CavemenSingleton.ProjectilesRainManager.RainHasEnded += RainHasEnded;
+            _hasSubscribeRainEnd = true;
+        }
 
         return oneOrMoreStarted;
     }
@@ -698,9 +700,9 @@ public class PowerController : LootItemController
         Vector3 cameraHorizontal = cameraController.transform.right;
         float horizontalShift = UnityEngine.Random.Range(-0.3f, 0.3f);
         float verticalShift = UnityEngine.Random.Range(-0.5f, 0.4f);
-        // The horizontal random value is applied along the camera's up axis and the vertical one
-        // along its right axis.
-        effectShift += horizontalShift * cameraVertical + verticalShift * cameraHorizontal;
+        // The horizontal random value is applied along the camera's right axis and the vertical one
+        // along its up axis.
+        effectShift += horizontalShift * cameraHorizontal + verticalShift * cameraVertical;
 
         //Spawn & play FX
         PlayFXExplosion(explosionPosition + effectShift, explosionParent);

@@ -40,11 +40,11 @@ public class PromoMenuScreen : MonoBehaviour {
     var entries = Shop.Instance.GetShopEntriesWithTag("AppearInOffersMenu").ToList();
     entries.RemoveAll(ShouldBeRemoved);
     // The tag value orders offers ascending; entries with a value that is not an integer sort
-    // after numeric ones.
+    // after numeric ones, and rank equal among themselves.
     entries.Sort((x, y) => {
       int valueX;
-      if (!int.TryParse(x.GetTagValue("AppearInOffersMenu"), out valueX)) return 1;
       int valueY;
+      if (!int.TryParse(x.GetTagValue("AppearInOffersMenu"), out valueX)) return int.TryParse(y.GetTagValue("AppearInOffersMenu"), out valueY) ? 1 : 0;
       if (!int.TryParse(y.GetTagValue("AppearInOffersMenu"), out valueY)) return -1;
       return valueX < valueY ? -1 : (valueX == valueY ? 0 : 1);
     });
