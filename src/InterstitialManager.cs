@@ -41,6 +41,13 @@ public class InterstitialManager : MonoBehaviour {
     InGameFlow.InGameFlowHasChangeState += OnChangedState;
   }
 
+  private void OnDestroy() {
+    // A destroyed manager no longer follows a flow that outlives it.
+    if (InGameFlow != null) {
+      InGameFlow.InGameFlowHasChangeState -= OnChangedState;
+    }
+  }
+
   //
   // PRIVATE FUNCTIONS
   //

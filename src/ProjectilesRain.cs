@@ -161,10 +161,13 @@ public class ProjectilesRain : MonoBehaviour
     //launch global or platform
 	public void MakeRainFall(PowerController powerControl, float radius, GridCell centerCell, float duration, int nbBullet, PowerController.EPowerType type)
 	{
-		_type = type;
-		_durationRain = duration;
-		_nbBulletRain = nbBullet;
-		InitTimer();
+		if (!_launching)
+		{
+			_type = type;
+			_durationRain = duration;
+			_nbBulletRain = nbBullet;
+			InitTimer();
+		}
 		MakeRainFall(powerControl, radius, centerCell);
 	}
 

@@ -163,6 +163,8 @@ public class PowerTests : IDisposable
     {
       DoubleSlide(600, 300);
       Assert.True(_scene.Rain.Launching);
+      // A request while it rains changes nothing of the rain.
+      _scene.Rain.MakeRainFall(power, 6f, _scene.Grid.GetClosestCellToCenterScreen(Vector2.zero), 30f, 60, PowerController.EPowerType.E_AREA);
       Assert.True(Host.RunUntil(delegate() { return !_scene.Rain.Launching; }, 10f));
       // The global cooldown (the card's, 1 s) starts again when the rain ends.
       Assert.False(power.IsCooldownOver(PowerController.EPowerType.E_GLOBAL));
